@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class WearStock : MonoBehaviour {
+    public ShopController shop;
+    public List<ShopController.Wear> wears;
+
+    public static WearStock instance;
+	// Use this for initialization
+	void Awake () {
+		if (instance == null)
+        {
+            instance = this;
+        }
+        wears = shop.wears;
+        DontDestroyOnLoad(gameObject);
+	}
+}

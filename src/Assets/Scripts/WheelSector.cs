@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class WheelSector : MonoBehaviour
+{
+    public int count;
+    public string prizeName;
+    public Sprite image;
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class ZeusCallbacks {
+	void Start ()
+    {
+		
+	}
+	
+	void Update () {
+		
+	}
+}

@@ -1,0 +1,51 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class NetworkManager : MonoBehaviour
+{
+	public string url;
+	public static NetworkManager instance;
+
+	private void Awake()
+	{
+		if (instance == null)
+			instance = this;
+	}
+
+	public void SendRequest<T>(string message, ref T data)
+	{
+		string urlForCoroutine = url + message;
+		
+		StartCoroutine(Send<T>(urlForCoroutine, data));
+	}
+
+	IEnumerator Send<T>(string urlForSend, T data)
+	{
+		//sending
+		WWW www = new WWW(urlForSend);
+
+		Debug.Log("Sending request: " + urlForSend);
+		
+		yield return www; 
+
+		while (!www.isDone)
+		{
+			yield return null; 
+		}
+
+		Debug.Log(www.text);
+
+		if (!string.IsNullOrEmpty(www.text))
+		{
+			try
+			{
+				data = JsonUtility.FromJson<T>(www.text);
+			}
+			catch (System.Exception e)
+			{
+				Debug.Log(e.Message + " " + e.StackTrace);
+			}
+		}
+	}
+}
