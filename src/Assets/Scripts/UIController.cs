@@ -657,7 +657,7 @@ public class UIController : MonoBehaviour
         _mmClient.OnInviteCanceled = DeleteInvite;
         try
         {
-            _mmClient.Connect(IPAddress.Parse("203.0.113.10"), 26000);
+            _mmClient.Connect(Dns.GetHostAddresses(new Uri(SingInManager.url).Host)[0], 26000);
             StartCoroutine(Ticks());
         }
         catch (Exception e)

@@ -3,10 +3,10 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using ShopController;
+using static ShopController;
 using Bolt; 
 using UdpKit;
-using Bonus;
+using static Bonus;
 
 public class scr_playerController : Bolt.EntityEventListener<IPlayersState>
 {

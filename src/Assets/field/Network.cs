@@ -73,7 +73,7 @@ public class Network : GlobalEventListener
 
 		gameEvents.AddComponent<GameEvents>();
 		
-		BoltNetwork.Connect(UdpEndPoint.Parse("203.0.113.10:27000"), gameToken);		
+		BoltNetwork.Connect(UdpEndPoint.Parse(System.Net.Dns.GetHostAddresses(new System.Uri(SingInManager.url).Host)[0] + ":27000"), gameToken);		
 
 	}
 }

@@ -1,0 +1,96 @@
+// Host example: starts a mode's first scene and carries out the console commands of DESIGN.md
+// (type, click, key, wait, screen, quit) against the running scenes.
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.SceneManagement;
+
+public static class Host
+{
+	public static string FirstScene(string mode)
+	{
+		switch (mode)
+		{
+			case "client": return "Preloader";
+			case "server": return "Server";
+			case "admin": return "Admin";
+		}
+		return null;
+	}
+
+	public static void Start(string mode, string url)
+	{
+		SingInManager.url = url.TrimEnd('/');
+		EngineHost.SceneBuilder = Scenes.Build;
+		Scenes.Mode = mode;
+		SceneManager.LoadScene(FirstScene(mode));
+		EngineHost.Frame();
+	}
+
+	// Runs one command; false when the host quits.
+	public static bool Execute(string line, TextWriter output)
+	{
+		var parts = line.Trim().Split(new[] { ' ' }, 3);
+		switch (parts[0])
+		{
+			case "type":
+				var field = Find(parts[1]).GetComponent<InputField>();
+				field.text = parts.Length > 2 ? parts[2] : "";
+				field.onEndEdit.Invoke(field.text);
+				break;
+			case "click":
+				var button = Find(parts[1]).GetComponent<Button>();
+				if (button.interactable)
+					button.onClick.Invoke();
+				break;
+			case "key":
+				EngineHost.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1], true), parts[2] == "down");
+				break;
+			case "wait":
+				var end = DateTime.UtcNow.AddSeconds(float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture));
+				while (DateTime.UtcNow < end)
+				{
+					EngineHost.Frame();
+					Thread.Sleep((int)(EngineHost.FrameTime * 1000));
+				}
+				break;
+			case "screen":
+				output.Write(Screen());
+				break;
+			case "quit":
+				EngineHost.Quit();
+				return false;
+			case "":
+				break;
+			default:
+				output.WriteLine("unknown command: " + parts[0]);
+				break;
+		}
+		output.Flush();
+		return true;
+	}
+
+	// Every active Text as "path: text".
+	public static string Screen()
+	{
+		return string.Concat(UnityEngine.Object.FindObjectsOfType<Text>()
+			.Where(t => t.gameObject.activeInHierarchy)
+			.Select(t => Path(t.transform) + ": " + t.text + "\n"));
+	}
+
+	static string Path(Transform t)
+	{
+		return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+	}
+
+	static GameObject Find(string name)
+	{
+		var found = GameObject.Find(name);
+		if (found == null)
+			throw new ArgumentException("no active object " + name);
+		return found;
+	}
+}
