@@ -25,6 +25,7 @@ public static class Host
 	{
 		SingInManager.url = url.TrimEnd('/');
 		EngineHost.SceneBuilder = Scenes.Build;
+		Scenes.RegisterBoltPrefabs();
 		Scenes.Mode = mode;
 		SceneManager.LoadScene(FirstScene(mode));
 		EngineHost.Frame();
@@ -32,6 +33,20 @@ public static class Host
 
 	// Runs one command; false when the host quits.
 	public static bool Execute(string line, TextWriter output)
+	{
+		try
+		{
+			return Run(line, output);
+		}
+		catch (Exception e) when (e is ArgumentException || e is NullReferenceException || e is IndexOutOfRangeException || e is FormatException)
+		{
+			output.WriteLine("error: " + e.Message);
+			output.Flush();
+			return true;
+		}
+	}
+
+	static bool Run(string line, TextWriter output)
 	{
 		var parts = line.Trim().Split(new[] { ' ' }, 3);
 		switch (parts[0])
@@ -42,9 +57,7 @@ public static class Host
 				field.onEndEdit.Invoke(field.text);
 				break;
 			case "click":
-				var button = Find(parts[1]).GetComponent<Button>();
-				if (button.interactable)
-					button.onClick.Invoke();
+				Find(parts[1]).GetComponent<Button>().OnPointerClick(new UnityEngine.EventSystems.PointerEventData(null));
 				break;
 			case "key":
 				EngineHost.SetKey((KeyCode)Enum.Parse(typeof(KeyCode), parts[1], true), parts[2] == "down");

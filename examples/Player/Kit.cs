@@ -71,6 +71,14 @@ public static class Kit
 		return b;
 	}
 
+	// A button with a translated label child (LocObject id) whose onClick names a method of target.
+	public static Button LocButton(string name, Transform parent, int label, UnityEngine.Object target, string method, params object[] args)
+	{
+		var b = Button(name, parent, target, method, args);
+		Loc("label", b.transform, label);
+		return b;
+	}
+
 	public static InputField Input(string name, Transform parent)
 	{
 		return Obj(name, parent, typeof(InputField), typeof(Outline)).GetComponent<InputField>();

@@ -31,9 +31,9 @@ public static partial class Scenes
 		Kit.Text("loadingText", null, "Loading...");
 	}
 
-	static partial void MenuAccount(GameObject root, UIController ui, SingInManager sign);
-	static partial void MenuShop(GameObject root, UIController ui);
-	static partial void MenuSocial(GameObject root, UIController ui);
+	static partial void MenuAccount(UIController ui, SingInManager sign);
+	static partial void MenuShop(UIController ui, SoundManager sounds);
+	static partial void MenuSocial(UIController ui);
 
 	static void Menu()
 	{
@@ -58,23 +58,46 @@ public static partial class Scenes
 		network.waitScreen = Kit.Obj("searchScreen", go.transform);
 		ui.sendingRequest = Kit.Wire(Kit.Obj("sendingRequest", go.transform, typeof(RequestWindow)).GetComponent<RequestWindow>());
 		ui.incomeRequest = Kit.Wire(Kit.Obj("incomeRequest", go.transform, typeof(RequestWindow)).GetComponent<RequestWindow>());
+		ui.UIWindows = new List<GameObject>();
 
-		MenuAccount(root, ui, sign);
-		MenuShop(root, ui);
-		MenuSocial(root, ui);
+		MenuAccount(ui, sign);
+		MenuShop(ui, sounds);
+		MenuSocial(ui);
 
 		Kit.Wire(ui, "topPlacePrefab", "requestPrefab", "friendPrefab", "searchResultPrefab", "message", "newsPrefab");
 		Kit.Wire(sign);
-		Kit.Wire(network);
 		network.gameEvents = ui.GameEvents;
 		network.warningText = ui.warningText;
+		Kit.Wire(network);
 		ui.autorise.name = "Autorisation";
 		Kit.Loc("title", ui.autorise.transform, 1);
-		ui.UIWindows.AddRange(new[] { ui.autorise, ui.RStore, ui.Arena, ui.Setup, ui.Closed, ui.shop, ui.profile });
-		Kit.Hide(ui.autorise, ui.RStore, ui.Arena, ui.Setup, ui.Closed, ui.shop, ui.profile, ui.LoginBonus,
-			ui.criticalError, ui.WarningScreen, ui.MainMenu, ui.PlayerInfo, ui.playerBalance, ui.MenuPrefab, ui.LoadingScreen,
+		ui.UIWindows.AddRange(new[] { ui.RStore, ui.Closed });
+		Kit.Hide(ui.UIWindows.ToArray());
+		Kit.Hide(ui.criticalError, ui.WarningScreen, ui.MainMenu, ui.PlayerInfo, ui.playerBalance, ui.MenuPrefab, ui.LoadingScreen,
 			ui.blackScreen.gameObject, ui.SetName, ui.wheel, ui.chatWindow, ui.inviteWindow, ui.sendingRequest.gameObject,
 			ui.incomeRequest.gameObject, sign.waitScreen.gameObject, sign.waitScreen.warning, network.waitScreen);
 		root.SetActive(true);
 	}
+
+	// A window the menu opens one at a time (UIController.UIWindows).
+	static GameObject Window(UIController ui, string name, Transform parent, int title)
+	{
+		var w = Kit.Obj(name, parent);
+		ui.UIWindows.Add(w);
+		if (title > 0)
+			Kit.Loc("title", w.transform, title);
+		return w;
+	}
+
+	// A menu button that closes the open window and opens this one, as the menu's buttons do.
+	static Button Opener(string name, Transform parent, int label, UIController ui, GameObject window)
+	{
+		var b = Kit.LocButton(name, parent, label, ui, "UnloadAllWindow");
+		b.onClick.AddPersistentListener(window, "SetActive", true);
+		return b;
+	}
+
+	static Button Closer(string name, GameObject window) => Kit.LocButton(name, window.transform, 103, window, "SetActive", false);
+
+	static Sprite Sp(string name) => Resources.Load<Sprite>("UI/" + name);
 }

@@ -213,7 +213,7 @@ public class scr_player2Controller : Bolt.EntityBehaviour<IPlayersState>
         origScale = gameObject.transform.localScale;
         rightGateOrigPos = rightGate.transform.position;
         rightGateOrigScale = rightGate.transform.localScale;
-        ball = GameObject.Find("scr_ball_game").GetComponent<scr_ball_game>();
+        ball = GameObject.Find("obj_ball_game").GetComponent<scr_ball_game>();
     }
 
     /// <summary>

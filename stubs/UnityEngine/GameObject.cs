@@ -60,7 +60,8 @@ namespace UnityEngine
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
                     if (req != null && GetComponent(req) == null) AddComponent(req);
-            var c = (Component)Activator.CreateInstance(type, true);
+            var c = (Component)(type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(type, true) : WithoutConstructor(type));
             c.gameObjectRef = this;
             components.Add(c);
             if (c is MonoBehaviour mb)
@@ -69,6 +70,17 @@ namespace UnityEngine
                 if (activeInHierarchy) Runtime.Wake(mb);
             }
             return c;
+        }
+
+        // As Unity does, a component whose class has only constructors with parameters is made without running them
+        // (the base classes' constructors still run).
+        static object WithoutConstructor(Type type)
+        {
+            var o = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+            var t = type.BaseType;
+            while (t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) t = t.BaseType;
+            t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(o, null);
+            return o;
         }
 
         public T GetComponent<T>() { foreach (var c in components) if (c is T t) return t; return default(T); }

@@ -567,7 +567,7 @@ public class scr_playerController : Bolt.EntityEventListener<IPlayersState>
                 Debug.Log("bigGoal");
                 rightGate.transform.position = new Vector2(7.562318f, -0.7227526f);
                 rightGate.transform.localScale = new Vector3(0.6f, 1);
-                Player2.Invoke("GateReset", 4f);
+                Player2.Invoke("gateReset", 4f);
                 break;
             case 5:
                 Debug.Log("freezeBall");

@@ -778,6 +778,7 @@ public class ShopController : MonoBehaviour
                         slotsCount = parsed.response.data.slots;
                         UpdateSlots();
                         UIcontroller.money = parsed.response.data.money;
+                        state = State.Buy;
                         break;
                     default:
                         UIcontroller.GetComponent<SingInManager>().serverAnswer = parsed;

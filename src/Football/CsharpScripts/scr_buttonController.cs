@@ -59,19 +59,6 @@ public class scr_buttonController : Bolt.GlobalEventListener {
     }
     public void BonusChangeLeft2()
     {
-        if (gmCtrl.n1 < 16)
-        {
-            gmCtrl.n1++;
-        }
-        else if (gmCtrl.n1 == 16)
-        {
-            gmCtrl.n1 = 0;
-        }
-        gmCtrl.bonus2 = gmCtrl.BonusList[gmCtrl.n1];
-        Bonus2.text = "" + gmCtrl.bonus2;
-    }
-    public void BonusChangeLeft3()
-    {
         if (gmCtrl.n2 < 16)
         {
             gmCtrl.n2++;
@@ -80,10 +67,36 @@ public class scr_buttonController : Bolt.GlobalEventListener {
         {
             gmCtrl.n2 = 0;
         }
-        gmCtrl.bonus3 = gmCtrl.BonusList[gmCtrl.n2];
+        gmCtrl.bonus2 = gmCtrl.BonusList[gmCtrl.n2];
+        Bonus2.text = "" + gmCtrl.bonus2;
+    }
+    public void BonusChangeLeft3()
+    {
+        if (gmCtrl.n3 < 16)
+        {
+            gmCtrl.n3++;
+        }
+        else if (gmCtrl.n3 == 16)
+        {
+            gmCtrl.n3 = 0;
+        }
+        gmCtrl.bonus3 = gmCtrl.BonusList[gmCtrl.n3];
         Bonus3.text = "" + gmCtrl.bonus3;
     }
     public void BonusChangeRight1()
+    {
+        if (gmCtrl.n1 > 0)
+        {
+            gmCtrl.n1--;
+        }
+        else if (gmCtrl.n1 == 0)
+        {
+            gmCtrl.n1 = 16;
+        }
+        gmCtrl.bonus1 = gmCtrl.BonusList[gmCtrl.n1];
+        Bonus1.text = "" + gmCtrl.bonus1;
+    }
+    public void BonusChangeRight2()
     {
         if (gmCtrl.n2 > 0)
         {
@@ -93,20 +106,7 @@ public class scr_buttonController : Bolt.GlobalEventListener {
         {
             gmCtrl.n2 = 16;
         }
-        gmCtrl.bonus1 = gmCtrl.BonusList[gmCtrl.n2];
-        Bonus1.text = "" + gmCtrl.bonus1;
-    }
-    public void BonusChangeRight2()
-    {
-        if (gmCtrl.n3 > 0)
-        {
-            gmCtrl.n3--;
-        }
-        else if (gmCtrl.n3 == 0)
-        {
-            gmCtrl.n3 = 16;
-        }
-        gmCtrl.bonus2 = gmCtrl.BonusList[gmCtrl.n3];
+        gmCtrl.bonus2 = gmCtrl.BonusList[gmCtrl.n2];
         Bonus2.text = "" + gmCtrl.bonus2;
     }
    public void BonusChangeRight3()

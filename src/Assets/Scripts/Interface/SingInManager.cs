@@ -368,6 +368,7 @@ public class SingInManager : MonoBehaviour
                     // вывод сообщения об ошибке
                     GetComponent<UIController>().exeption.GetComponent<ExeptionWindow>().exeptionText.text = serverAnswer.response.errortext;
                     GetComponent<UIController>().exeption.GetComponent<Animator>().SetTrigger("Show");
+                    if (currentState == State.AutoSignIn) GetComponent<UIController>().LoadUI("Autorisation");
                 }
             }
             catch(Exception e)
