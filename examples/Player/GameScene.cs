@@ -61,7 +61,6 @@ public static partial class Scenes
 		var gameplay = Kit.Obj("gameplay", root.transform);
 		Kit.Obj("floor", gameplay.transform, typeof(BoxCollider2D)).tag = "floor";
 		var timer = Kit.Wire(Kit.Obj("timer", root.transform, typeof(scr_timer)).GetComponent<scr_timer>());
-		timer.timer.text = "00:45";
 
 		var online = Kit.Obj("OnlineGameController", root.transform, typeof(OnlineGameController)).GetComponent<OnlineGameController>();
 		online.timer = timer;
@@ -90,6 +89,7 @@ public static partial class Scenes
 			var bonus = Kit.Obj("bonus" + i, controls.transform, typeof(Image), typeof(Bonus1)).GetComponent<Bonus1>();
 			bonus.settings = new Bonus { bonusSprite = Kit.Add<Image>("icon", bonus.transform), background = bonus.GetComponent<Image>() };
 			bonus.gameObject.AddComponent<Button>().onClick.AddPersistentListener(bonus, "Use");
+			Kit.Text("label", bonus.transform, "Bonus");
 			controls.bonusButtons.Add(bonus);
 			bonus.gameObject.SetActive(false);
 		}

@@ -90,7 +90,7 @@ public static class Host
 	public static string Screen()
 	{
 		return string.Concat(UnityEngine.Object.FindObjectsOfType<Text>()
-			.Where(t => t.gameObject.activeInHierarchy)
+			.Where(t => t.enabled && t.gameObject.activeInHierarchy)
 			.Select(t => Path(t.transform) + ": " + t.text + "\n"));
 	}
 

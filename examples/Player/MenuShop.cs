@@ -48,6 +48,7 @@ public static partial class Scenes
 		var win = Window(ui, "shopWindow", ui.shop.transform, 7);
 		var w = win.transform;
 		Opener("shopButton", menu, 7, ui, win).onClick.AddPersistentListener(sc, "GoMenuUp");
+		Kit.LocButton("shopCloseButton", w, 103, ui, "UnloadAllWindow");
 		var cats = (sc.swipeObj = Kit.Obj("categories", w)).transform;
 		Tab(sc, "hatsButton", cats, 117, 1, 0, false);
 		Tab(sc, "headsButton", cats, 118, 2, 0, false);

@@ -67,6 +67,7 @@ public static partial class Scenes
 		sending.answerWaitText.gameObject.AddComponent<LocObject>().id = 106;
 		Kit.LocButton("cancelRequestButton", sending.transform, 19, ui, "CancelFriendlyRequest");
 		var income = ui.incomeRequest.gameObject;
+		Kit.Hide(sending.requestText.gameObject, ui.incomeRequest.answerWaitText.gameObject, ui.incomeRequest.requestRejectedText.gameObject);
 		Kit.LocButton("acceptRequestButton", income.transform, 104, ui, "AcceptFriendlyRequest").onClick.AddPersistentListener(income, "SetActive", false);
 		Kit.LocButton("rejectRequestButton", income.transform, 105, ui, "RejectFriendlyRequest").onClick.AddPersistentListener(income, "SetActive", false);
 

@@ -148,6 +148,8 @@ public class ServerCallbacks : Bolt.GlobalEventListener
 
                 PlayerObject player = PlayersRegistry.players.Find(plr1 => plr1.connection == connection);
                 SendLeaveGame(player);
+                room.ended = true; // the match is over: the one left is not a leaver, the ball's clock stops
+                if (room.ball) BoltNetwork.Destroy(room.ball.gameObject);
             }
         }
         PlayersRegistry.DeleteClientPlayer(connection);

@@ -35,7 +35,7 @@ class BackendApi
             ["tokenlogin"] = Auth((u, q) => Ok(Profile(u))),
             ["changePassword"] = Auth(ChangePassword),
             ["changeName"] = Auth(ChangeName),
-            ["exit"] = Auth((u, q) => { u.Token = null; return Ok(new { }); }),
+            ["exit"] = Auth((u, q) => Ok(new { })),   // also sent on every quit (OnApplicationQuit): the saved token stays valid
             ["updateshop"] = q => Ok(new { items = S.Items.Select(ShopItem).ToList() }),
             ["pickBonus"] = Auth(PickBonus),
             ["collect/every_day_bonus"] = Auth(CollectEverydayBonus),

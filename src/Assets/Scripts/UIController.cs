@@ -168,7 +168,7 @@ public class UIController : MonoBehaviour
         get { return _money; }
         set
         {
-            if (value > 0)
+            if (value >= 0)
             {
                 _money = value;
                 gold.text = _money.ToString();
@@ -1053,8 +1053,8 @@ public class UIController : MonoBehaviour
                 }
                 else if (currentState == State.ChangeName)
                 {
-                    GetComponent<SingInManager>().serverAnswer.response.data.name =
-                        JsonUtility.FromJson<SingInManager.ServerAnswer>(www.text).response.data.name;
+                    GetComponent<SingInManager>().serverAnswer =
+                        JsonUtility.FromJson<SingInManager.ServerAnswer>(www.text);
                     UpdateStats(false);
                 }
 

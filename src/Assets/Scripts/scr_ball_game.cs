@@ -167,7 +167,6 @@ public class scr_ball_game : Bolt.EntityEventListener<IBallState>
                 endEvent.exp = exp;
                 endEvent.results = resultText;
                 endEvent.Send();
-                SendResults(PlayersRegistry.FindRoomByPlayer(p));
                 try
                 {
                     BoltNetwork.Destroy(room.ball.gameObject);
@@ -181,6 +180,7 @@ public class scr_ball_game : Bolt.EntityEventListener<IBallState>
                     p.connection.Disconnect();
                 }
             }
+            SendResults(room);
         }
     }
 

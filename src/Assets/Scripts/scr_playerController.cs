@@ -368,7 +368,7 @@ public class scr_playerController : Bolt.EntityEventListener<IPlayersState>
                 Grounded = false;
             }
         }
-        if (!canKick)
+        if (!canKick && (!entity || entity.hasControl)) // only the user's own player drops a kick out of reach
         {
             ButtonsInput.SetKickBool(false);
             ButtonsInput.SetKickUpBool(false);

@@ -108,7 +108,22 @@ public class OnlineGameController : GlobalEventListener
 
     public void ApplyBonus(int bonusId, BoltConnection connection)
     {
+        PlayerObject plr = PlayersRegistry.FindPlayer(connection);
+        plr.usingBonuses += bonusId + ",";
+        int target;
+        playerBonusesList.TryGetValue(bonusId, out target);
+        ActivateBonusEvent activate = ActivateBonusEvent.Create(GlobalTargets.Everyone);
+        activate.targetPlayer = (target == 2 ? PlayersRegistry.FindRoomByPlayer(plr).players.Find(o => o != plr) : plr).player;
+        activate.BonusId = bonusId;
+        activate.Send();
+    }
 
+    public override void OnEvent(BonusTapEvent evnt)
+    {
+        if (BoltNetwork.isServer)
+        {
+            ApplyBonus(evnt.BonusId, evnt.RaisedBy);
+        }
     }
 
     public override void OnEvent(GoalEvent evnt)

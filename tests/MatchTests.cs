@@ -1,0 +1,287 @@
+// J23–J33: the online match. The game server runs in this process (Server and Game scenes of the host); the players
+// are `Player client` processes signed in with a saved token (J4) and driven through their console.
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class MatchTests
+{
+	const string Down = "Сервер на техническом обслуживании";
+
+	sealed class Client : IDisposable
+	{
+		readonly Process process;
+		readonly StringBuilder output = new StringBuilder();
+		public readonly BackendUser User;
+
+		public Client(Backend backend, string url, string login, params int[] bonuses)
+		{
+			lock (backend.Store)
+			{
+				User = backend.Store.AddUser(login, "secret1");
+				User.Bought.AddRange(bonuses);
+				User.WearedBonuses.AddRange(bonuses);
+			}
+			var dir = Directory.CreateTempSubdirectory("player").FullName;
+			File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"token\":\"" + User.Token + "\"}");
+			process = Process.Start(new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\" client " + url)
+				{ WorkingDirectory = dir, RedirectStandardInput = true, RedirectStandardOutput = true });
+			process.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+			process.BeginOutputReadLine();
+		}
+
+		public void Do(string command) { process.StandardInput.WriteLine(command); }
+
+		// Asks for the screen until it shows the text; the server's frames run meanwhile.
+		public void Sees(string text)
+		{
+			var next = DateTime.MinValue;
+			Until(() =>
+			{
+				lock (output)
+					if (output.ToString().Contains(text))
+						return true;
+				if (DateTime.UtcNow > next)
+				{
+					lock (output) output.Clear();
+					Do("screen");
+					next = DateTime.UtcNow.AddSeconds(0.5);
+				}
+				return false;
+			}, text);
+		}
+
+		// Signed in by its saved token, past the start screen, it clicks Play.
+		public void Play()
+		{
+			Sees("startButton");
+			Do("click startButton");
+			Sees("playButton");
+			Do("click playButton");
+		}
+
+		public void Dispose() { if (!process.HasExited) process.Kill(); }
+	}
+
+	// Runs the server's frames at the real pace (the match clock follows Time.timeScale) until done.
+	static void Until(Func<bool> done, string what = "condition")
+	{
+		var end = DateTime.UtcNow.AddSeconds(40);
+		while (!done())
+		{
+			Assert.True(DateTime.UtcNow < end, what + " not reached in time");
+			EngineHost.Frame();
+			Thread.Sleep(30);
+		}
+	}
+
+	static void Pause(float seconds)
+	{
+		var end = DateTime.UtcNow.AddSeconds(seconds);
+		Until(() => DateTime.UtcNow > end);
+	}
+
+	static Backend StartServer(out string url)
+	{
+		var port = Harness.FreePort();
+		url = "http://127.0.0.1:" + port + "/api";
+		var backend = Backend.Start(port, 26000);
+		Harness.ResetEngine();
+		PlayersRegistry.players.Clear();
+		PlayersRegistry.rooms.Clear();
+		Host.Start("server", url);
+		return backend;
+	}
+
+	static IEnumerator Fail()
+	{
+		yield return null;
+		throw new InvalidOperationException("a fault in the game code");
+	}
+
+	[Fact]
+	public void TwoClientsPlayAMatchToTheResultsAndTheServerRecovers()
+	{
+		ServerCallbacks.win_gold = 0;
+		using var backend = StartServer(out var url);
+		using Client alice = new Client(backend, url, "alice", 2), bob = new Client(backend, url, "bobby"), old = new Client(backend, url, "carol");
+		try
+		{
+			Until(() => SceneManager.GetActiveScene().name == "Game" && ServerCallbacks.win_gold == 100, "J23");
+
+			UIController.version = 3;
+			old.Play();
+			old.Sees(Down);
+			Assert.Empty(PlayersRegistry.players);
+			UIController.version = 2;
+
+			alice.Play();
+			Until(() => PlayersRegistry.players.Count == 1);
+			UnityEngine.Random.InitState(0);   // the first player comes to the right, which player1goals are not
+			bob.Play();
+			foreach (var c in new[] { alice, bob })
+			{
+				c.Sees("timer/leftName: bobby");
+				c.Sees("timer/rightName: alice");
+				c.Sees("timer/timer: 00:4");
+			}
+			var room = PlayersRegistry.rooms.Single();
+			var a = room.players.Find(p => p.nick == "alice");
+			var b = room.players.Find(p => p.nick == "bobby");
+			Assert.Equal("18,53,70,", a.player.GetState<IPlayersState>().wearedItems);
+
+			alice.Sees("bonus1/label");
+			alice.Do("click bonus1");
+			Until(() => a.usingBonuses == "2," && b.player.transform.localScale.y == 0.75f, "J31");
+
+			bob.Do("key A down");
+			Pause(0.5f);
+			bob.Do("key A up");
+			Until(() => b.player.transform.position.x < -5.5f, "J26 move");
+			b.player.GetComponent<scr_playerController>().hitBox.SendMessage("OnTriggerEnter2D", room.ball.GetComponent<Collider2D>());
+			Pause(1);
+			bob.Do("click kick");
+			Until(() => room.ball.GetComponent<Rigidbody2D>().velocity.x > 0, "J26 kick");
+
+			var syncers = UnityEngine.Object.FindObjectsOfType<FootballPlayerSyncer>();
+			Assert.Equal(new[] { a.player, b.player }.OrderBy(e => e.networkId.PackedValue), syncers.Select(s => s.player.entity).OrderBy(e => e.networkId.PackedValue));
+			syncers[0].state.footRotate = Quaternion.Euler(0, 0, 30);
+			Pause(0.2f);
+			Assert.Equal(Quaternion.Euler(0, 0, 30), syncers[0].player.state.footRotate.Rotation);
+			Assert.Contains(UnityEngine.Object.FindObjectsOfType<Trace>(), t => Mathf.Abs(t.transform.position.x - b.player.transform.position.x) < 0.01f);
+
+			room.ball.SendMessage("OnTriggerEnter2D", room.leftGate.GetComponent<Collider2D>());
+			alice.Sees("rightGoals: 1");
+			bob.Sees("rightGoals: 1");
+
+			Time.timeScale = 30;
+			alice.Sees("resultsLabel: Win!");
+			bob.Sees("resultsLabel: Defeat");
+			Pause(1);
+			lock (backend.Store)
+			{
+				Assert.Equal((1, 0, 10, 1100), (alice.User.Wins, alice.User.Loses, alice.User.Exp, alice.User.Money));
+				Assert.Equal((0, 1, 2, 1025), (bob.User.Wins, bob.User.Loses, bob.User.Exp, bob.User.Money));
+				Assert.DoesNotContain(2, alice.User.Bought);
+			}
+			alice.Do("click mainMenu");
+			alice.Sees("startButton");
+
+			var server = UnityEngine.Object.FindObjectOfType<ServerCallbacks>();
+			server.StartCoroutine(Fail());
+			bob.Sees("startButton");
+			Until(() => UnityEngine.Object.FindObjectOfType<ServerCallbacks>() is ServerCallbacks now && now != server && BoltNetwork.isServer, "J30");
+			Assert.Empty(PlayersRegistry.players);
+			Assert.Empty(PlayersRegistry.rooms);
+		}
+		finally
+		{
+			UIController.version = 2;
+			EngineHost.Reset();
+		}
+	}
+
+	[Fact]
+	public void OpponentLeavingEndsTheMatchForTheOther()
+	{
+		using var backend = StartServer(out var url);
+		using Client dave = new Client(backend, url, "dave"), erin = new Client(backend, url, "erin");
+		try
+		{
+			Until(() => SceneManager.GetActiveScene().name == "Game");
+			using (var stranger = new TcpClient("127.0.0.1", 27000))
+			{
+				stranger.Client.Send(new byte[] { 2, 0, 0, 0, 0, 0 });   // a connect frame without the player's token
+				Until(() => stranger.Available >= 5);
+				var answer = new byte[5];
+				stranger.Client.Receive(answer);
+				Assert.Equal(new byte[] { 1, 0, 0, 0, 2 }, answer);   // refused
+			}
+
+			dave.Play();
+			Until(() => PlayersRegistry.players.Count == 1);
+			erin.Play();
+			dave.Sees("timer/timer: 00:4");
+			erin.Sees("timer/timer: 00:4");
+			var server = UnityEngine.Object.FindObjectOfType<ServerCallbacks>();
+
+			erin.Do("quit");
+			dave.Sees("resultsLabel: Матч окончен");
+			dave.Sees("resultsText: Оппонент отключился");
+			Until(() => { lock (backend.Store) return erin.User.Deserted == 1; }, "/gameEnd");
+			dave.Do("click mainMenu");
+			Until(() => PlayersRegistry.players.Count == 0 && PlayersRegistry.rooms.Count == 0, "registry cleared");
+
+			Time.timeScale = 30;
+			Pause(4);
+			Assert.False(ServerCallbacks.isWaitForReload);
+			Assert.True(UnityEngine.Object.FindObjectOfType<ServerCallbacks>() == server);
+			lock (backend.Store)
+				Assert.Equal((0, 0, 0), (dave.User.Wins + erin.User.Wins, dave.User.Loses + erin.User.Loses, dave.User.Deserted));
+		}
+		finally
+		{
+			EngineHost.Reset();
+		}
+	}
+
+	[Fact]
+	public void SearchWithNoServerWarns()
+	{
+		Harness.StartClient("http://127.0.0.1:1/api");
+		Harness.Until(() => Network.instance != null);
+		EngineHost.RunFrames(2);
+		Network.instance.StartClient();
+		Harness.Until(() => Harness.Run("screen").Contains("Проблемы с интернет-соединением"));
+		Assert.False(Network.instance.waitScreen.activeSelf);
+	}
+
+	[Fact]
+	public void OnScreenControlsSetInputAndMoveOnlyInLayoutMode()
+	{
+		Harness.ResetEngine();
+		EngineHost.SceneBuilder = Scenes.Build;
+		SceneManager.LoadScene("Game");
+		EngineHost.Frame();
+		var left = Harness.Find("left");
+		var trigger = left.GetComponent<EventTrigger>();
+		var settings = left.GetComponent<ControlSettings>();
+		var drag = new PointerEventData(null) { delta = new Vector2(80, 0) };
+		trigger.OnPointerDown(drag);
+		Assert.Equal(-1, ButtonsInput.GetMoveValue());
+		trigger.OnPointerUp(drag);
+		Assert.Equal(0, ButtonsInput.GetMoveValue());
+		Harness.Run("click kick");
+		Assert.True(ButtonsInput.GetKickBool());
+		ButtonsInput.SetKickBool(false);
+
+		settings.OnDrag(drag);
+		Assert.Equal(0, left.GetComponent<RectTransform>().anchoredPosition.x);
+		ControlButtons.buttonSettings = true;
+		try
+		{
+			settings.OnPointerDown(drag);
+			Assert.False(trigger.enabled);
+			settings.OnDrag(drag);
+			settings.OnPointerUp(drag);
+			Assert.True(trigger.enabled);
+			Assert.Equal(80 / (Screen.width / 800f), left.GetComponent<RectTransform>().anchoredPosition.x, 3);
+			var kick = Harness.Find("kick").GetComponent<ControlSettings>();
+			kick.OnPointerDown(drag);
+			Assert.False(kick.GetComponent<UnityEngine.UI.Button>().interactable);
+		}
+		finally
+		{
+			ControlButtons.buttonSettings = false;
+		}
+	}
+}
