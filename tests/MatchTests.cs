@@ -15,12 +15,13 @@ using Xunit;
 
 public class MatchTests
 {
-	const string Down = "Сервер на техническом обслуживании";
+	const string ServerDown = "Сервер на техническом обслуживании";
 
 	sealed class Client : IDisposable
 	{
 		readonly Process process;
 		readonly StringBuilder output = new StringBuilder();
+		readonly string dir = Directory.CreateTempSubdirectory("player").FullName;
 		public readonly BackendUser User;
 
 		public Client(Backend backend, string url, string login, params int[] bonuses)
@@ -31,7 +32,6 @@ public class MatchTests
 				User.Bought.AddRange(bonuses);
 				User.WearedBonuses.AddRange(bonuses);
 			}
-			var dir = Directory.CreateTempSubdirectory("player").FullName;
 			File.WriteAllText(Path.Combine(dir, "PlayerPrefs.json"), "{\"token\":\"" + User.Token + "\"}");
 			process = Process.Start(new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Player.dll") + "\" client " + url)
 				{ WorkingDirectory = dir, RedirectStandardInput = true, RedirectStandardOutput = true });
@@ -69,7 +69,12 @@ public class MatchTests
 			Do("click playButton");
 		}
 
-		public void Dispose() { if (!process.HasExited) process.Kill(); }
+		public void Dispose()
+		{
+			process.Kill();
+			process.WaitForExit();
+			Directory.Delete(dir, true);
+		}
 	}
 
 	// Runs the server's frames at the real pace (the match clock follows Time.timeScale) until done.
@@ -94,7 +99,7 @@ public class MatchTests
 	{
 		var port = Harness.FreePort();
 		url = "http://127.0.0.1:" + port + "/api";
-		var backend = Backend.Start(port, 26000);
+		var backend = Backend.Start(port, Harness.FreePort());   // no MM server needed for a random match
 		Harness.ResetEngine();
 		PlayersRegistry.players.Clear();
 		PlayersRegistry.rooms.Clear();
@@ -113,22 +118,23 @@ public class MatchTests
 	{
 		ServerCallbacks.win_gold = 0;
 		using var backend = StartServer(out var url);
-		using Client alice = new Client(backend, url, "alice", 2), bob = new Client(backend, url, "bobby"), old = new Client(backend, url, "carol");
+		using Client alice = new Client(backend, url, "alice", 2), bob = new Client(backend, url, "bobby"), stale = new Client(backend, url, "carol");
 		try
 		{
 			Until(() => SceneManager.GetActiveScene().name == "Game" && ServerCallbacks.win_gold == 100, "J23");
 
-			UIController.version = 3;
-			old.Play();
-			old.Sees(Down);
+			UIController.version = 3;   // J24: a client of another version is disconnected
+			stale.Play();
+			stale.Sees(ServerDown);
 			Assert.Empty(PlayersRegistry.players);
+			Assert.False(ServerCallbacks.isWaitForReload);
 			UIController.version = 2;
 
 			alice.Play();
 			Until(() => PlayersRegistry.players.Count == 1);
-			UnityEngine.Random.InitState(0);   // the first player comes to the right, which player1goals are not
+			UnityEngine.Random.InitState(0);   // puts the first player (players[0]) on the right: /gameResult must not take it for the left one
 			bob.Play();
-			foreach (var c in new[] { alice, bob })
+			foreach (var c in new[] { alice, bob })   // J25
 			{
 				c.Sees("timer/leftName: bobby");
 				c.Sees("timer/rightName: alice");
@@ -139,44 +145,43 @@ public class MatchTests
 			var b = room.players.Find(p => p.nick == "bobby");
 			Assert.Equal("18,53,70,", a.player.GetState<IPlayersState>().wearedItems);
 
-			alice.Sees("bonus1/label");
+			alice.Sees("bonus1/label");   // J31: bonus 2 shrinks the opponent
 			alice.Do("click bonus1");
 			Until(() => a.usingBonuses == "2," && b.player.transform.localScale.y == 0.75f, "J31");
 
-			bob.Do("key A down");
+			var bobby = b.player.GetComponent<scr_playerController>();   // J26 with the second player, whose opponent is updated first
+			bob.Do("key D down");
+			Until(() => bobby.canKick, "J26 move to the ball");
+			bob.Do("key D up");
 			Pause(0.5f);
-			bob.Do("key A up");
-			Until(() => b.player.transform.position.x < -5.5f, "J26 move");
-			b.player.GetComponent<scr_playerController>().hitBox.SendMessage("OnTriggerEnter2D", room.ball.GetComponent<Collider2D>());
-			Pause(1);
 			bob.Do("click kick");
 			Until(() => room.ball.GetComponent<Rigidbody2D>().velocity.x > 0, "J26 kick");
 
-			var syncers = UnityEngine.Object.FindObjectsOfType<FootballPlayerSyncer>();
+			var syncers = UnityEngine.Object.FindObjectsOfType<FootballPlayerSyncer>();   // J32
 			Assert.Equal(new[] { a.player, b.player }.OrderBy(e => e.networkId.PackedValue), syncers.Select(s => s.player.entity).OrderBy(e => e.networkId.PackedValue));
 			syncers[0].state.footRotate = Quaternion.Euler(0, 0, 30);
 			Pause(0.2f);
 			Assert.Equal(Quaternion.Euler(0, 0, 30), syncers[0].player.state.footRotate.Rotation);
 			Assert.Contains(UnityEngine.Object.FindObjectsOfType<Trace>(), t => Mathf.Abs(t.transform.position.x - b.player.transform.position.x) < 0.01f);
 
-			room.ball.SendMessage("OnTriggerEnter2D", room.leftGate.GetComponent<Collider2D>());
-			alice.Sees("rightGoals: 1");
-			bob.Sees("rightGoals: 1");
+			alice.Sees("leftGoals: 1");   // J27: the kicked ball went past the right gate's line
+			bob.Sees("leftGoals: 1");
+			Assert.Equal(new Vector3(-5, -3), b.player.transform.position);
 
-			Time.timeScale = 30;
-			alice.Sees("resultsLabel: Win!");
-			bob.Sees("resultsLabel: Defeat");
+			Time.timeScale = 30;   // J28
+			alice.Sees("resultsLabel: Defeat");
+			bob.Sees("resultsLabel: Win!");
 			Pause(1);
 			lock (backend.Store)
 			{
-				Assert.Equal((1, 0, 10, 1100), (alice.User.Wins, alice.User.Loses, alice.User.Exp, alice.User.Money));
-				Assert.Equal((0, 1, 2, 1025), (bob.User.Wins, bob.User.Loses, bob.User.Exp, bob.User.Money));
+				Assert.Equal((0, 1, 2, 1025), (alice.User.Wins, alice.User.Loses, alice.User.Exp, alice.User.Money));
+				Assert.Equal((1, 0, 10, 1100), (bob.User.Wins, bob.User.Loses, bob.User.Exp, bob.User.Money));
 				Assert.DoesNotContain(2, alice.User.Bought);
 			}
 			alice.Do("click mainMenu");
 			alice.Sees("startButton");
 
-			var server = UnityEngine.Object.FindObjectOfType<ServerCallbacks>();
+			var server = UnityEngine.Object.FindObjectOfType<ServerCallbacks>();   // J30
 			server.StartCoroutine(Fail());
 			bob.Sees("startButton");
 			Until(() => UnityEngine.Object.FindObjectOfType<ServerCallbacks>() is ServerCallbacks now && now != server && BoltNetwork.isServer, "J30");

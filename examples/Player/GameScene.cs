@@ -59,7 +59,7 @@ public static partial class Scenes
 		var root = new GameObject("Game");
 		root.SetActive(false);
 		var gameplay = Kit.Obj("gameplay", root.transform);
-		Kit.Obj("floor", gameplay.transform, typeof(BoxCollider2D)).tag = "floor";
+		Kit.Obj("physics", root.transform, typeof(Contacts));
 		var timer = Kit.Wire(Kit.Obj("timer", root.transform, typeof(scr_timer)).GetComponent<scr_timer>());
 
 		var online = Kit.Obj("OnlineGameController", root.transform, typeof(OnlineGameController)).GetComponent<OnlineGameController>();
@@ -126,5 +126,43 @@ public static partial class Scenes
 			entry.callback.AddListener(data => set(down));
 			trigger.triggers.Add(entry);
 		}
+	}
+}
+
+// Host example: the physics engine's trigger calls of a match on the server, which the Unity stand-in does not detect:
+// a player's hit box and the ball within reach of each other, the ball past a gate's line.
+class Contacts : MonoBehaviour
+{
+	readonly HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
+
+	void Update()
+	{
+		if (!BoltNetwork.isServer)
+			return;
+		foreach (var ball in FindObjectsOfType<scr_ball_game>().Where(b => b.room != null && b.room.leftGate != null))
+		{
+			var collider = ball.GetComponent<Collider2D>();
+			var x = ball.transform.position.x;
+			foreach (var p in ball.room.players.Where(p => p.player))
+			{
+				var hitBox = p.player.GetComponent<scr_playerController>().hitBox;
+				Touch(hitBox.GetComponent<Collider2D>(), collider, Mathf.Abs(hitBox.transform.position.x - x) < 1);
+			}
+			Touch(collider, ball.room.leftGate.GetComponent<Collider2D>(), x < ball.room.leftGate.transform.position.x);
+			Touch(collider, ball.room.rightGate.GetComponent<Collider2D>(), x > ball.room.rightGate.transform.position.x);
+		}
+	}
+
+	void Touch(Collider2D a, Collider2D b, bool now)
+	{
+		if (now == touching.Contains((a, b)))
+			return;
+		if (now)
+			touching.Add((a, b));
+		else
+			touching.Remove((a, b));
+		var message = now ? "OnTriggerEnter2D" : "OnTriggerExit2D";
+		a.SendMessage(message, b, SendMessageOptions.DontRequireReceiver);
+		b.SendMessage(message, a, SendMessageOptions.DontRequireReceiver);
 	}
 }

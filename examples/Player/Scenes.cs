@@ -39,7 +39,7 @@ public static partial class Scenes
 	{
 		var root = new GameObject("Canvas");
 		root.SetActive(false);
-		var sounds = Kit.Obj("SoundManager", root.transform, typeof(AudioSource), typeof(SoundManager)).GetComponent<SoundManager>();
+		var sounds = Kit.Obj("SoundManager", null, typeof(AudioSource), typeof(SoundManager)).GetComponent<SoundManager>();
 		foreach (var name in new[] { "Menu", "Game", "fans", "fortune_wheel" })
 		{
 			var controller = Kit.Obj(name, sounds.transform, typeof(AudioSource), typeof(SoundController)).GetComponent<SoundController>();

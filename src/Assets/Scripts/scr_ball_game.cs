@@ -191,6 +191,7 @@ public class scr_ball_game : Bolt.EntityEventListener<IBallState>
 
     private IEnumerator Send(GameRoom room)
     {
+        room.players.Sort((x, y) => y.isLeft.CompareTo(x.isLeft)); // player1goals are the left player's
         string urlForSend = SingInManager.url + "/gameResult?player1token=" + room.players[0].token + "&player2token=" + room.players[1].token + "&player1goals=" + room.player1goals + "&player2goals=" +
             room.player2goals + "&p1usedbonuses=" + room.players[0].usingBonuses + "&p2usedbonuses=" + room.players[1].usingBonuses;
         string resultsForLog = "/gameResult?player1goals=" + room.player1goals + "&player2goals=" + room.player2goals +
