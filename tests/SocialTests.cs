@@ -203,6 +203,8 @@ public class SocialTests
 		Harness.Run("click cancelRequestButton");
 		bob.Sees(() => bob.Canceled);
 		Assert.False(ui.sendingRequest.gameObject.activeSelf);
+		bob.Mm.CreateInvite("ALICE");
+		Harness.Until(() => ui.incomeRequest.gameObject.activeSelf);   // her canceled invite does not block the next
 	}
 
 	[Fact]
@@ -217,7 +219,10 @@ public class SocialTests
 
 		// listed online, gone before the invitation: the MM server refuses it
 		using (new Bob())
+		{
+			Harness.Until(() => b.MM.IsOnline("BOBBY"));   // logged in before the list is asked for
 			OpenFriends(ui, true);
+		}
 		Harness.Until(() => !b.MM.IsOnline("BOBBY"));
 		var logs = new List<string>();
 		Debug.logger.logEnabled = true;   // UIController.Awake turns the log off

@@ -7,7 +7,7 @@
 //   ACCEPT   inviteToken                  INVITE_ERROR    text                          (unknown/offline receiver, unknown invite)
 //   DECLINE  inviteToken                  INVITE_ACCEPTED gameToken                     (to both players)
 //   CANCEL   inviteToken                  INVITE_DECLINED inviteToken                   (to the sender)
-//                                         INVITE_CANCELED inviteToken                   (to the receiver)
+//                                         INVITE_CANCELED inviteToken                   (to both players)
 // Player names are the players' tokens (Invite.Sender.Token, Invite.Receiver.Token).
 using System;
 using System.Collections.Generic;
