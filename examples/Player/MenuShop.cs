@@ -1,6 +1,7 @@
 // Host example: the Menu scene's shop part as the scene holds it — the catalog (Data.json) in ShopController and
 // WearStock, the player preview (GameController), shop window, item info, bonus slots, arena bonuses, fortune wheel.
 using System.Collections.Generic;
+using System.Text.Json;
 using UnityEngine;
 using UnityEngine.UI;
 
