@@ -197,6 +197,7 @@ public class SocialTests
 		Assert.Equal("Игрок BOBBY отклонил матч", ui.sendingRequest.requestRejectedText.text);
 		Assert.False(ui.sendingRequest.answerWaitText.gameObject.activeSelf);
 		bob.Invite = null;
+		bob.Canceled = false;   // set by his own cancel above
 		Harness.Run("click friendlyMatchButton");
 		bob.Sees(() => bob.Invite != null);
 		EngineHost.RunFor(1.5f);   // Alice's MM tick (once a second) takes in her created invite

@@ -127,7 +127,7 @@ public class MMServer
                     SendTo(invite.Receiver, InviteAccepted, game);
                 }
                 else if (f[0] == Decline) SendTo(invite.Sender, InviteDeclined, arg);
-                else { SendTo(invite.Receiver, InviteCanceled, arg); SendTo(invite.Sender, InviteCanceled, arg); }
+                else { SendTo(invite.Sender, InviteCanceled, arg); SendTo(invite.Receiver, InviteCanceled, arg); }
                 break;
         }
     }
