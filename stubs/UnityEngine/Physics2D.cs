@@ -85,7 +85,6 @@ namespace UnityEngine
         public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
         public virtual Bounds bounds => new Bounds(transform.position + (Vector3)offset, Vector3.zero);
         public bool IsTouching(Collider2D collider) { return false; }
-        public bool IsTouchingLayers(int layerMask = -1) { return false; }
         public bool OverlapPoint(Vector2 point) { return false; }
     }
     public class BoxCollider2D : Collider2D
