@@ -1,5 +1,5 @@
 // Host example: starts a mode's first scene and carries out the console commands of DESIGN.md
-// (type, click, key, wait, screen, quit) against the running scenes.
+// (type on an InputField or a Slider, click, key, wait, screen, quit) against the running scenes.
 using System;
 using System.IO;
 using System.Linq;
@@ -52,6 +52,12 @@ public static class Host
 		switch (parts[0])
 		{
 			case "type":
+				var slider = Find(parts[1]).GetComponent<Slider>();
+				if (slider != null)
+				{
+					slider.value = float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture);
+					break;
+				}
 				var field = Find(parts[1]).GetComponent<InputField>();
 				field.text = parts.Length > 2 ? parts[2] : "";
 				field.onEndEdit.Invoke(field.text);
