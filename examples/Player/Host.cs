@@ -17,6 +17,7 @@ public static class Host
 			case "client": return "Preloader";
 			case "server": return "Server";
 			case "admin": return "Admin";
+			case "prototype": return "Menu";
 		}
 		return null;
 	}
@@ -92,12 +93,17 @@ public static class Host
 		return true;
 	}
 
-	// Every active Text as "path: text".
+	// Every active Text as "path: text" and every sprite shown as "path: [sprite]", of what is in the camera's view
+	// (the prototype's menu moves its sections out of it).
 	public static string Screen()
 	{
-		return string.Concat(UnityEngine.Object.FindObjectsOfType<Text>()
-			.Where(t => t.enabled && t.gameObject.activeInHierarchy)
-			.Select(t => Path(t.transform) + ": " + t.text + "\n"));
+		var texts = UnityEngine.Object.FindObjectsOfType<Text>().Where(t => t.enabled).Select(t => (t.transform, t.text));
+		var sprites = UnityEngine.Object.FindObjectsOfType<SpriteRenderer>().Where(r => r.enabled && r.sprite != null)
+			.Select(r => (r.transform, "[" + r.sprite.name + "]"));
+		return string.Concat(texts.Concat(sprites)
+			.Where(s => s.transform.gameObject.activeInHierarchy && Mathf.Abs(s.transform.position.x) < UnityEngine.Screen.width / 2
+				&& Mathf.Abs(s.transform.position.y) < UnityEngine.Screen.height / 2)
+			.Select(s => Path(s.transform) + ": " + s.Item2 + "\n"));
 	}
 
 	static string Path(Transform t)

@@ -1,6 +1,6 @@
 // Host example: plays the Unity player's part for this game. It builds the scenes the code names,
 // runs the frame loop and takes one console command a line (see README).
-// Usage: dotnet run --project examples/Player -- client|server|admin <api url>
+// Usage: dotnet run --project examples/Player -- client|server|admin|prototype <api url>
 using System;
 using System.Collections.Concurrent;
 using System.Threading;
@@ -12,7 +12,7 @@ public static class Program
 	{
 		if (args.Length < 2 || Host.FirstScene(args[0]) == null)
 		{
-			Console.WriteLine("usage: Player client|server|admin <api url>");
+			Console.WriteLine("usage: Player client|server|admin|prototype <api url>");
 			return 1;
 		}
 		Host.Start(args[0], args[1]);

@@ -11,8 +11,10 @@ public static partial class Scenes
 
 	public static void Build(string name)
 	{
-		switch (name)
+		switch (Mode == "prototype" ? "prototype " + name : name)
 		{
+			case "prototype Menu": PrototypeMenu(); break;
+			case "prototype Game": PrototypeGame(); break;
 			case "Preloader": Preloader(); break;
 			case "Menu": Menu(); break;
 			case "Game": Game(); break;

@@ -13,7 +13,7 @@ public class scr_bonus : MonoBehaviour {
 
     // Use this for initialization
     void Awake () {
-		Player = GameObject.Find ("obj_player_left").GetComponent<scr_playerController> ();
+		Player = GameObject.Find ("obj_player_left(Clone)").GetComponent<scr_playerController> ();
 		Player2 = GameObject.Find ("obj_player_right").GetComponent<scr_player2Controller> ();
 		gmCtrl = GameObject.Find("GameController").GetComponent<scr_gameController>();
 		this.Bonus = GameObject.Find("obj_bonusActivator").GetComponent<scr_bonusActivator>();
