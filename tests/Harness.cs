@@ -23,6 +23,7 @@ public static class Harness
 	public static void ResetEngine(SystemLanguage language = SystemLanguage.English)
 	{
 		EngineHost.Reset();
+		Scenes.Mode = null;
 		EngineHost.Language = language;
 		EngineHost.PlayerPrefsPath = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
 		LocManager.isLocParced = LocManager.isErrorParce = false;
