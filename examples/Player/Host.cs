@@ -53,13 +53,14 @@ public static class Host
 		switch (parts[0])
 		{
 			case "type":
-				var slider = Find(parts[1]).GetComponent<Slider>();
+				var target = Find(parts[1]);
+				var slider = target.GetComponent<Slider>();
 				if (slider != null)
 				{
 					slider.value = float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture);
 					break;
 				}
-				var field = Find(parts[1]).GetComponent<InputField>();
+				var field = target.GetComponent<InputField>();
 				field.text = parts.Length > 2 ? parts[2] : "";
 				field.onEndEdit.Invoke(field.text);
 				break;
