@@ -189,8 +189,10 @@ public class WidgetTests
 		Assert.Equal(0, second.transform.GetSiblingIndex());
 		Assert.NotEqual(Quaternion.identity, first.transform.localRotation);
 
-		var sprite = Kit.Add<VisibleChecker>("sprite", null);
+		var sprite = Kit.Obj("sprite", null, typeof(SpriteRenderer), typeof(Animator), typeof(VisibleChecker));
 		sprite.SendMessage("OnBecameInvisible");
-		Assert.False(sprite.gameObject.activeSelf);
+		Assert.True(sprite.activeSelf && !sprite.GetComponent<Animator>().enabled);   // its renderer still reports visibility
+		sprite.SendMessage("OnBecameVisible");
+		Assert.True(sprite.GetComponent<Animator>().enabled);
 	}
 }

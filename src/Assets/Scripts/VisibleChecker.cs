@@ -4,11 +4,11 @@ public class VisibleChecker : MonoBehaviour {
 
     void OnBecameVisible()
     {
-        gameObject.SetActive(true);
+        foreach (Behaviour behaviour in GetComponents<Behaviour>()) if (behaviour != this) behaviour.enabled = true;
     }
 
     void OnBecameInvisible()
     {
-        gameObject.SetActive(false);
+        foreach (Behaviour behaviour in GetComponents<Behaviour>()) if (behaviour != this) behaviour.enabled = false; // the renderer stays on to report visibility again
     }
 }
