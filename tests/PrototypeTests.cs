@@ -7,7 +7,7 @@ using Xunit;
 
 public class PrototypeTests
 {
-	// `Player prototype <url>`: the prototype's Menu scene, its opening fade-in done (a section change waits for it).
+	// `Player prototype <url>`: the prototype's Menu scene, its opening fade-in done.
 	static scr_gameController StartMenu()
 	{
 		Harness.ResetEngine();
@@ -51,6 +51,19 @@ public class PrototypeTests
 	}
 
 	[Fact]
+	public void SectionChangeDuringTheOpeningFadeTakesOverFromIt()
+	{
+		Harness.ResetEngine();
+		Host.Start("prototype", "http://127.0.0.1:1/api");
+		var fade = Object.FindObjectOfType<scr_transitionEffect>();
+		EngineHost.RunFor(0.5f);
+		Harness.Do("click GoToStore");
+		EngineHost.RunFor(6);
+		Assert.Equal("sc_store", fade.currentSection);
+		Assert.False(fade.GetComponent<Image>().enabled);
+	}
+
+	[Fact]
 	public void BonusArrowsStepTheirOwnSlotAndWrap()
 	{
 		var gm = StartMenu();
@@ -76,6 +89,11 @@ public class PrototypeTests
 		EngineHost.RunFrames(3);
 		ButtonsInput.SetMoveValue(0);
 		Assert.True(player.transform.position.x > 0);
+		EngineHost.SetKey(KeyCode.D, true);   // the keys move it while no on-screen button is down
+		EngineHost.Frame();
+		Assert.True(player.rb.velocity.x > 0);
+		EngineHost.SetKey(KeyCode.D, false);
+		EngineHost.Frame();
 
 		EngineHost.SetKey(KeyCode.W, true);
 		EngineHost.Frame();

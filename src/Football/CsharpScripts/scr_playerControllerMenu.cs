@@ -61,7 +61,8 @@ public class scr_playerControllerMenu : MonoBehaviour
         {
             HitUp();
         }
-        Move(ButtonsInput.GetMoveValue());
+        if (!Input.GetKey("a") && !Input.GetKey("d"))
+            Move(ButtonsInput.GetMoveValue());
     }
     public void RotateLeg(int side)
     {

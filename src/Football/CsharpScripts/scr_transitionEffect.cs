@@ -28,7 +28,7 @@ public class scr_transitionEffect : MonoBehaviour {
 	// Update is called once per frame
 	void Update () 
 	{
-		if (sceneStarting) 
+		if (sceneStarting && !sceneEnd) // a section change asked for during the fade-in takes over from it
 		{
 			StartScene ();
 		}
