@@ -176,4 +176,48 @@ public class PrototypeTests
 		p2.HitUp();
 		Assert.True(ball.GetComponent<Rigidbody2D>().velocity.x > 0);
 	}
+
+	[Fact]
+	public void ServerPlayerCapsSpeedGroundsOnFloorOnlyAndItsStunAndBonusesWearOff()
+	{
+		StartMenu();
+		Harness.Do("click StartServer", "click StartGame");
+		Harness.Until(() => GameObject.Find("obj_counter") != null);
+		var init = Object.FindObjectOfType<scr_netInit>();
+		var p1 = init.leftPlayer.GetComponent<scr_playerController>();
+		p1.Player2 = BoltNetwork.Instantiate(BoltPrefabs.obj_player_right).GetComponent<scr_player2Controller>();
+		init.ball.GetComponent<CircleCollider2D>().sharedMaterial = new PhysicsMaterial2D("ball");
+		p1.moveSpeed = p1.origSpeed = 6;
+		p1.jumpSpeed = 1;
+		EngineHost.RunFrames(2);
+		p1.rb.velocity = new Vector2(14, 0);
+		EngineHost.Frame();
+		Assert.Equal(14, p1.rb.velocity.magnitude, 3);   // under the cap of 15
+
+		p1.Grounded = false;
+		p1.SendMessage("OnTriggerStay2D", init.ball.GetComponent<Collider2D>());
+		Assert.False(p1.Grounded);
+
+		p1.SetNoMove(1);
+		EngineHost.Frame();
+		Assert.True(p1.state.speed == 0 && p1.state.injured);
+		EngineHost.RunFor(1.1f);
+		Assert.True(p1.state.speed == 6 && !p1.state.injured);
+
+		p1.origColor = Color.red;   // the player's head colour
+		var scale = p1.transform.localScale;
+		p1.bonusApply(2);
+		p1.bonusApply(5);
+		p1.bonusApply(17);
+		EngineHost.RunFor(4.1f);
+		Assert.False(p1.rb.isKinematic);
+		Assert.Equal((Vector2)scale, (Vector2)p1.transform.localScale);
+		Assert.Equal(init.ball.origColor, init.ball.GetComponent<SpriteRenderer>().color);
+		p1.bonusApply(14);
+		EngineHost.RunFor(10.1f);
+		Assert.False(p1.injury);
+		p1.bonusApply(16);
+		EngineHost.RunFor(5.1f);
+		Assert.Equal(6, p1.moveSpeed);
+	}
 }

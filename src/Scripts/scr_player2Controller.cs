@@ -358,11 +358,11 @@ public class scr_player2Controller : Bolt.EntityBehaviour<IPlayersState>
     {
         RaycastHit2D[] hit;
 
-        Vector2 position = transform.position;
+        Vector2 position = new Vector2(transform.position.x, GetComponent<Collider2D>().bounds.min.y); // from the player's bottom: a ray from inside its own collider always hits it
 
         hit = Physics2D.RaycastAll(position, new Vector2(0, -1), 0.01f);
 
-        if (hit.Length > 0)
+        if (System.Array.Exists(hit, h => h.rigidbody != rb))
         {
             Grounded = true;
         }
@@ -430,7 +430,8 @@ public class scr_player2Controller : Bolt.EntityBehaviour<IPlayersState>
     public void ballReset()
     {
         ballrb.isKinematic = false;
-        ball.GetComponent<SpriteRenderer>().color = origColor;
+        ball.GetComponent<SpriteRenderer>().color = ball.origColor;
+        ball.transform.localScale = ball.origScale;
         ball.GetComponent<CircleCollider2D>().sharedMaterial.bounciness = 0.6f;
     }
 

@@ -273,11 +273,11 @@ public class scr_playerController : Bolt.EntityEventListener<IPlayersState>
     }
     IEnumerator NoMoveCor(float timer)
     {
-        state.speed = 0;
-        state.injured = true;
+        moveSpeed = 0;
+        injury = true;
         yield return new WaitForSeconds(timer);
-        state.speed = 6;
-        state.injured = false;
+        moveSpeed = origSpeed;
+        injury = false;
     }
     public IEnumerator Updating()
     {
@@ -302,7 +302,7 @@ public class scr_playerController : Bolt.EntityEventListener<IPlayersState>
                     }
                     else
                     {
-                        rb.velocity = rb.velocity.normalized * 15f;
+                        rb.velocity = rb.velocity.normalized * Mathf.Min(rb.velocity.magnitude, 15f);
                     }
 
                 }
@@ -467,9 +467,9 @@ public class scr_playerController : Bolt.EntityEventListener<IPlayersState>
     {
         if(BoltNetwork.isServer)
         {
-            Grounded = true;
             if(collision.transform.tag == "floor")
             {
+                Grounded = true;
                 Debug.Log("Grounded");
                 if(entity.hasControl)
                 {
@@ -509,6 +509,8 @@ public class scr_playerController : Bolt.EntityEventListener<IPlayersState>
         canMove = true;
         moveSpeed = origSpeed;
         movereverse = false;
+        rb.isKinematic = false;
+        injury = false;
     }
 
     public void gateReset()
@@ -525,7 +527,8 @@ public class scr_playerController : Bolt.EntityEventListener<IPlayersState>
     {
         ballrb.mass = 1;
         ballrb.isKinematic = false;
-        ball.GetComponent<SpriteRenderer>().color = origColor;
+        ball.GetComponent<SpriteRenderer>().color = ball.origColor;
+        ball.transform.localScale = ball.origScale;
         ball.GetComponent<CircleCollider2D>().sharedMaterial.bounciness = 0.6f;
 
     }
@@ -613,7 +616,7 @@ public class scr_playerController : Bolt.EntityEventListener<IPlayersState>
                 break;
             case 14:
                 injury = true;
-                Invoke("player2Reset", 10f);
+                Invoke("playerReset", 10f);
                 break;
             case 15:
                 moveSpeed *= 2f;
@@ -621,12 +624,12 @@ public class scr_playerController : Bolt.EntityEventListener<IPlayersState>
                 break;
             case 16:
                 moveSpeed/= 2f;
-                Invoke("player2Reset", 5f);
+                Invoke("playerReset", 5f);
                 break;
             case 17:
                 Debug.Log("grow");
                 transform.localScale = new Vector3(-0.25f, 0.25f);
-                Invoke("player2scaleReset", 4f);
+                Invoke("scaleReset", 4f);
                 break;
 
         }
