@@ -172,6 +172,7 @@ public class MatchTests
 			alice.Sees("resultsLabel: Defeat");
 			bob.Sees("resultsLabel: Win!");
 			Pause(1);
+			Assert.Equal(0, b.player.GetState<IPlayersState>().speed);   // the players stop at the end
 			lock (backend.Store)
 			{
 				Assert.Equal((0, 1, 2, 1025), (alice.User.Wins, alice.User.Loses, alice.User.Exp, alice.User.Money));

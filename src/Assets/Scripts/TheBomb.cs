@@ -36,6 +36,7 @@ public class TheBomb : Bolt.EntityEventListener<IBombState>
         }
         explosion.Play();
         Destroy(GetComponent<Rigidbody2D>());
+        GetComponent<Collider2D>().enabled = false;
         if (BoltNetwork.isServer)
         {
             StartCoroutine(Timer());

@@ -73,7 +73,7 @@ public class scr_ball_game : Bolt.EntityEventListener<IBallState>
 
     string en_goals = "Goals: ";
     string en_gold = "Gold: ";
-    string en_exp = "Experience";
+    string en_exp = "Experience: ";
 
     void Awake()
     {
@@ -122,7 +122,7 @@ public class scr_ball_game : Bolt.EntityEventListener<IBallState>
             room.ended = true;
             foreach (PlayerObject p in room.players)
             {
-                p.player.GetState<IPlayersState>().speed = 0;
+                p.player.GetComponent<scr_playerController>().moveSpeed = 0; // the server's player writes its speed to the state each frame
                 a = p.lang == "Russian";
                 string resultText;
                 int goals;
