@@ -61,6 +61,7 @@ public class ArenaBonus : MonoBehaviour
         {
             UIController.instance.exeption.GetComponent<ExeptionWindow>().exeptionText.text = "Недостаточно золота";
             UIController.instance.exeption.GetComponent<Animator>().SetTrigger("Show");
+            return;
         }
         else
         {

@@ -142,6 +142,7 @@ public class ShopTests
 		Harness.Until(() => Read(b, u => u.WearedBonuses.SequenceEqual(new[] { 2 })));
 		Assert.Equal("2,", PlayerPrefs.GetString("bonuses"));
 		Shows("exeptionText: Недостаточно золота", ClickBonus(3));   // it costs 150
+		Assert.Equal((false, true, "2,"), (Bonus(3).selectedObj.activeSelf, Bonus(2).selectedObj.activeSelf, PlayerPrefs.GetString("bonuses")));
 	}
 
 	[Fact]
