@@ -304,6 +304,10 @@ public class AccountTests
 		EngineHost.RunFor(2);
 		var source = fans.GetComponent<AudioSource>();
 		Assert.Equal(("fans_loop", true, true, 0.3f), (fans.GetCurrentTrack().clipName, source.loop, source.isPlaying, source.volume));
+		fans.PlayFromLowVolume("goal_we");   // fades in from silence
+		Assert.True(source.volume < 0.1f);
+		EngineHost.RunFor(1);
+		Assert.Equal(0.3f, source.volume);
 
 		Ui.SC.GC.slider.value = 0.8f;   // Setup/volumeSlider
 		Assert.Equal(0.8f, PlayerPrefs.GetFloat("Volume"));

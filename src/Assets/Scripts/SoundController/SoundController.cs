@@ -333,8 +333,8 @@ public class SoundController:Bolt.GlobalEventListener
 
     System.Collections.IEnumerator VolumeUp(string trackName)
     {
-        _mainSoundPlayer.volume = 0.0f;
         PlayTrack(trackName);
+        _mainSoundPlayer.volume = 0.0f;
         while (_mainSoundPlayer.volume < volume)
         {
             _mainSoundPlayer.volume += Time.deltaTime;
