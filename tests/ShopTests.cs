@@ -109,6 +109,17 @@ public class ShopTests
 		Assert.Equal("1,", PlayerPrefs.GetString("bonuses"));
 	}
 
+	[Fact]
+	public void AFailedRequestTakesTheWaitScreenDown()
+	{
+		using var b = SignIn();
+		Shows("buyButton/label: Buy", "click shopButton", "click hatsButton", "click item1");
+		SingInManager.url = "http://127.0.0.1:" + Harness.FreePort() + "/api";   // the backend can't be reached
+		Harness.Run("click buyButton");
+		Harness.Idle();
+		Assert.Contains("gold: 1000", Screen());
+	}
+
 	// ShopController.slotsCount: up to 2 slots all specific; from 3 on, 3 specific and the rest legendary.
 	[Fact]
 	public void BuySlotUnlocksSpecificThenLegendarySlots()

@@ -736,6 +736,7 @@ public class ShopController : MonoBehaviour
         }
 
         string s = www.text;
+        UIcontroller.GetComponent<SingInManager>().waitScreen.SetActive(false);
         if (!string.IsNullOrEmpty(s))
         {
             try
@@ -750,7 +751,6 @@ public class ShopController : MonoBehaviour
             {
                 Debug.Log(error.Message);
             }
-            UIcontroller.GetComponent<SingInManager>().waitScreen.SetActive(false);
         }
     }
 
