@@ -110,6 +110,23 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void SavedWearsKeepOnlyTheCostumeOnceOneIsWorn()
+	{
+		using var b = SignIn(u => u.Bought.AddRange(new[] { 10, 30, 80, 81, 82 }));
+		var gc = ShopController.instance.GC;
+		Shows("buyButton/label: Wear", "click shopButton", "click hatsButton", "click item1");
+		Harness.Run("click buyButton");
+		Shows("buyButton/label: Wear", "click masksButton", "click item1");
+		Harness.Run("click buyButton");
+		gc.SaveWears();
+		Assert.Equal(new[] { 10, 18, 30, 53, 70 }, gc.CheckWears());
+		Shows("buyButton/label: Wear", "click costumesButton", "click item1");
+		Harness.Run("click buyButton");
+		gc.SaveWears();
+		Assert.Equal(new[] { 0, 80, 0, 81, 82 }, gc.CheckWears());
+	}
+
+	[Fact]
 	public void AFailedRequestTakesTheWaitScreenDown()
 	{
 		using var b = SignIn();

@@ -82,7 +82,7 @@ public class GameController : Bolt.GlobalEventListener
 	{
 		if (playerWears.Find(wr => wr.costumeId > 0) != null)
 		{
-			for (int w = 0; w < playerWears.Count; w++)
+			for (int w = 1; w < 6; w++)
 			{
 				PlayerPrefs.DeleteKey(w + "_wear");
 			}
