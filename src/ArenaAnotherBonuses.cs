@@ -90,6 +90,13 @@ public class ArenaAnotherBonuses : MonoBehaviour
         _activeBonuses.Clear();
 
         List<ShopController.Wear> b = _bonuses.FindAll(o => (o.isLegendary == _isLegendary));
+        int dif = b.Count - _deactiveBonuses.Count;
+        for (int i = 0; i < dif; i++)
+        {
+            GameObject go = Instantiate(bonusPrefab, content);
+            go.transform.localScale = Vector3.one;
+            _deactiveBonuses.Add(go.GetComponent<ArenaBonus>());
+        }
         ArenaBonus tempLB;
         for (int i = 0; i < b.Count; i++)
         {

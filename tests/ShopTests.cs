@@ -174,6 +174,16 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void ArenaShowsMoreBonusesOfTheOtherTypeThanItHasRows()
+	{
+		using var b = SignIn();
+		ShopController.instance.wears.FindAll(w => w.isBonus).ForEach(w => w.isLegendary = true);   // a catalog of 9 legendary bonuses, 6 rows
+		Harness.Run("click arenaButton");
+		Harness.Run("click changeTypeButton");
+		Assert.Equal(9, UnityEngine.Object.FindObjectsOfType<ArenaBonus>().Count(a => a.gameObject.activeInHierarchy));
+	}
+
+	[Fact]
 	public void WheelShowsTheSectorsPrizeOrTheItemWon()
 	{
 		using var b = SignIn();
