@@ -95,6 +95,18 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void InfoWindowAsksOnlyTheShownItemsConditions()
+	{
+		using var b = SignIn(u => u.Exp = 25);   // rank 1
+		Shows("buyButton/label: Info", "click shopButton", "click hatsButton", "click item3");
+		Shows("infoWindow/condition2/conditionText: Reach rank 2", "click buyButton");   // the crown: two conditions not met
+		Harness.Run("click infoCloseButton");
+		Shows("buyButton/label: Buy", "click headsButton", "click item3");   // the redhead wants rank 1
+		Shows("infoWindow/condition1/conditionText: Reach rank 1", "click infoButton");
+		Assert.Contains("infoBuyButton/label: Buy", Screen());
+	}
+
+	[Fact]
 	public void WearAnItemAndABonus()
 	{
 		using var b = SignIn(u => u.Bought.AddRange(new[] { 10, 1 }));
