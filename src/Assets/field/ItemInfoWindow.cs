@@ -62,11 +62,11 @@ public class ItemInfoWindow : MonoBehaviour
 		}
 		
 		int conditionsCount = 0;
-		conditionsCount += wear.req_items.FindAll(o => o > 1).Count > 2 ? 2 : wear.req_items.FindAll(o => o > 0).Count;
+		conditionsCount += wear.req_items.FindAll(o => o > 0).Count > 2 ? 2 : wear.req_items.FindAll(o => o > 0).Count;
 
 		for (int i = 0; i < conditionsCount; i++)
 		{
-			conditions[conditionsCount].gameObject.SetActive(true);
+			conditions[i].gameObject.SetActive(true);
 			ShopController.Wear selectedWear = ShopController.instance.wears.Find(o => o.id == selected_wear.req_items[i]);
 			conditions[i].Init(0, selectedWear.bought, selectedWear);
 		}
