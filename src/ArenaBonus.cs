@@ -53,7 +53,7 @@ public class ArenaBonus : MonoBehaviour
         if (_bonus.bought)
         {
             selectedObj.SetActive(!selectedObj.activeInHierarchy);
-            _selected = !_selected;
+            _selected = selectedObj.activeSelf;
             ArenaAnotherBonuses.selected_count += _selected ? 1 : -1;
             Debug.Log(ArenaAnotherBonuses.selected_count);
         }
