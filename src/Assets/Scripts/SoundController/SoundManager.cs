@@ -41,7 +41,7 @@ public class SoundManager : MonoBehaviour
 
     public SoundController GetSoundController(uint id)
     {
-        if (id <= listOfControllers.Count)
+        if (id > 0 && id <= listOfControllers.Count)
         {
             return listOfControllers[(int)(id - 1)];
         }
