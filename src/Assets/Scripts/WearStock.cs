@@ -12,6 +12,11 @@ public class WearStock : MonoBehaviour {
         {
             instance = this;
         }
+        else if (instance != this)
+        {
+            Destroy(gameObject);
+            return;
+        }
         wears = shop.wears;
         DontDestroyOnLoad(gameObject);
 	}
