@@ -59,6 +59,7 @@ public class SoundManager : MonoBehaviour
     public void Awake()
     {
         if (instance == null) { instance = this; }
+        else if (instance != this) { Destroy(gameObject); return; }
         DontDestroyOnLoad(gameObject);
     }
 
