@@ -796,6 +796,7 @@ public class ShopController : MonoBehaviour
             }
             else
             {
+                state = State.Buy;
                 UIcontroller.GetComponent<UIController>().exeption.GetComponent<ExeptionWindow>().exeptionText.text = parsed.response.errortext;
                 UIcontroller.GetComponent<UIController>().exeption.GetComponent<Animator>().SetTrigger("Show");
             }
