@@ -351,7 +351,11 @@ public class SoundController:Bolt.GlobalEventListener
         {
             yield return null;
         }
-        PlayFromLowVolume(playlist.Find(tck => tck.clipLoop == true).clipName);
+        Track loop = playlist.Find(tck => tck.clipLoop == true);
+        if (loop != null)
+        {
+            PlayFromLowVolume(loop.clipName);
+        }
 
     }
 
