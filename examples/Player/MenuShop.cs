@@ -17,7 +17,8 @@ public static partial class Scenes
 		sc.UIcontroller = ui;
 		var json = Resources.Load<TextAsset>("Data").text;
 		sc.wears = JsonUtility.FromJson<ShopController.ListHolder>(json).wears;
-		var art = JsonDocument.Parse(json).RootElement.GetProperty("wears");
+		using var doc = JsonDocument.Parse(json);
+		var art = doc.RootElement.GetProperty("wears");
 		for (int i = 0; i < sc.wears.Count; i++)
 		{
 			sc.wears[i].Sprite = Art(art[i], "Sprite");
