@@ -95,6 +95,18 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void InfoWindowAsksOnlyTheShownItemsConditions()
+	{
+		using var b = SignIn(u => u.Exp = 25);   // rank 1
+		Shows("buyButton/label: Info", "click shopButton", "click hatsButton", "click item3");
+		Shows("infoWindow/condition2/conditionText: Reach rank 2", "click buyButton");   // the crown: two conditions not met
+		Harness.Run("click infoCloseButton");
+		Shows("buyButton/label: Buy", "click headsButton", "click item3");   // the redhead wants rank 1
+		Shows("infoWindow/condition1/conditionText: Reach rank 1", "click infoButton");
+		Assert.Contains("infoBuyButton/label: Buy", Screen());
+	}
+
+	[Fact]
 	public void WearAnItemAndABonus()
 	{
 		using var b = SignIn(u => u.Bought.AddRange(new[] { 10, 1 }));
@@ -107,6 +119,34 @@ public class ShopTests
 		Harness.Run("click wearButton");
 		Harness.Until(() => Read(b, u => u.WearedBonuses.SequenceEqual(new[] { 1 })));
 		Assert.Equal("1,", PlayerPrefs.GetString("bonuses"));
+	}
+
+	[Fact]
+	public void SavedWearsKeepOnlyTheCostumeOnceOneIsWorn()
+	{
+		using var b = SignIn(u => u.Bought.AddRange(new[] { 10, 30, 80, 81, 82 }));
+		var gc = ShopController.instance.GC;
+		Shows("buyButton/label: Wear", "click shopButton", "click hatsButton", "click item1");
+		Harness.Run("click buyButton");
+		Shows("buyButton/label: Wear", "click masksButton", "click item1");
+		Harness.Run("click buyButton");
+		gc.SaveWears();
+		Assert.Equal(new[] { 10, 18, 30, 53, 70 }, gc.CheckWears());
+		Shows("buyButton/label: Wear", "click costumesButton", "click item1");
+		Harness.Run("click buyButton");
+		gc.SaveWears();
+		Assert.Equal(new[] { 0, 80, 0, 81, 82 }, gc.CheckWears());
+	}
+
+	[Fact]
+	public void AFailedRequestTakesTheWaitScreenDown()
+	{
+		using var b = SignIn();
+		Shows("buyButton/label: Buy", "click shopButton", "click hatsButton", "click item1");
+		SingInManager.url = "http://127.0.0.1:" + Harness.FreePort() + "/api";   // the backend can't be reached
+		Harness.Run("click buyButton");
+		Harness.Idle();
+		Assert.Contains("gold: 1000", Screen());
 	}
 
 	// ShopController.slotsCount: up to 2 slots all specific; from 3 on, 3 specific and the rest legendary.
@@ -142,6 +182,17 @@ public class ShopTests
 		Harness.Until(() => Read(b, u => u.WearedBonuses.SequenceEqual(new[] { 2 })));
 		Assert.Equal("2,", PlayerPrefs.GetString("bonuses"));
 		Shows("exeptionText: Недостаточно золота", ClickBonus(3));   // it costs 150
+		Assert.Equal((false, true, "2,"), (Bonus(3).selectedObj.activeSelf, Bonus(2).selectedObj.activeSelf, PlayerPrefs.GetString("bonuses")));
+	}
+
+	[Fact]
+	public void ArenaShowsMoreBonusesOfTheOtherTypeThanItHasRows()
+	{
+		using var b = SignIn();
+		ShopController.instance.wears.FindAll(w => w.isBonus).ForEach(w => w.isLegendary = true);   // a catalog of 9 legendary bonuses, 6 rows
+		Harness.Run("click arenaButton");
+		Harness.Run("click changeTypeButton");
+		Assert.Equal(9, UnityEngine.Object.FindObjectsOfType<ArenaBonus>().Count(a => a.gameObject.activeInHierarchy));
 	}
 
 	[Fact]

@@ -736,6 +736,7 @@ public class ShopController : MonoBehaviour
         }
 
         string s = www.text;
+        UIcontroller.GetComponent<SingInManager>().waitScreen.SetActive(false);
         if (!string.IsNullOrEmpty(s))
         {
             try
@@ -750,7 +751,6 @@ public class ShopController : MonoBehaviour
             {
                 Debug.Log(error.Message);
             }
-            UIcontroller.GetComponent<SingInManager>().waitScreen.SetActive(false);
         }
     }
 
@@ -796,6 +796,7 @@ public class ShopController : MonoBehaviour
             }
             else
             {
+                state = State.Buy;
                 UIcontroller.GetComponent<UIController>().exeption.GetComponent<ExeptionWindow>().exeptionText.text = parsed.response.errortext;
                 UIcontroller.GetComponent<UIController>().exeption.GetComponent<Animator>().SetTrigger("Show");
             }

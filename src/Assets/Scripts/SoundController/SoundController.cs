@@ -333,8 +333,8 @@ public class SoundController:Bolt.GlobalEventListener
 
     System.Collections.IEnumerator VolumeUp(string trackName)
     {
-        _mainSoundPlayer.volume = 0.0f;
         PlayTrack(trackName);
+        _mainSoundPlayer.volume = 0.0f;
         while (_mainSoundPlayer.volume < volume)
         {
             _mainSoundPlayer.volume += Time.deltaTime;
@@ -351,7 +351,11 @@ public class SoundController:Bolt.GlobalEventListener
         {
             yield return null;
         }
-        PlayFromLowVolume(playlist.Find(tck => tck.clipLoop == true).clipName);
+        Track loop = playlist.Find(tck => tck.clipLoop == true);
+        if (loop != null)
+        {
+            PlayFromLowVolume(loop.clipName);
+        }
 
     }
 

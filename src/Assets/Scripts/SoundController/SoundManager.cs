@@ -41,7 +41,7 @@ public class SoundManager : MonoBehaviour
 
     public SoundController GetSoundController(uint id)
     {
-        if (id <= listOfControllers.Count)
+        if (id > 0 && id <= listOfControllers.Count)
         {
             return listOfControllers[(int)(id - 1)];
         }
@@ -59,6 +59,7 @@ public class SoundManager : MonoBehaviour
     public void Awake()
     {
         if (instance == null) { instance = this; }
+        else if (instance != this) { Destroy(gameObject); return; }
         DontDestroyOnLoad(gameObject);
     }
 
