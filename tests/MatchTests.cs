@@ -148,6 +148,8 @@ public class MatchTests
 			alice.Sees("bonus1/label");   // J31: bonus 2 shrinks the opponent
 			alice.Do("click bonus1");
 			Until(() => a.usingBonuses == "2," && b.player.transform.localScale.y == 0.75f, "J31");
+			UnityEngine.Object.FindObjectOfType<OnlineGameController>().ApplyBonus(2, b.connection);   // one bobby does not wear: not applied
+			Assert.Equal("", b.usingBonuses);
 
 			var bobby = b.player.GetComponent<scr_playerController>();   // J26 with the second player, whose opponent is updated first
 			bob.Do("key D down");

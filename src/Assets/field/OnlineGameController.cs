@@ -109,6 +109,10 @@ public class OnlineGameController : GlobalEventListener
     public void ApplyBonus(int bonusId, BoltConnection connection)
     {
         PlayerObject plr = PlayersRegistry.FindPlayer(connection);
+        if (System.Array.IndexOf(plr.wearedBonuses.Split(','), bonusId.ToString()) < 0)
+        {
+            return; // only a bonus the player wears
+        }
         plr.usingBonuses += bonusId + ",";
         int target;
         playerBonusesList.TryGetValue(bonusId, out target);
