@@ -220,6 +220,7 @@ public class MatchTests
 			dave.Sees("timer/timer: 00:4");
 			erin.Sees("timer/timer: 00:4");
 			var server = UnityEngine.Object.FindObjectOfType<ServerCallbacks>();
+			var room = PlayersRegistry.rooms.Single();
 
 			erin.Do("quit");
 			dave.Sees("resultsLabel: Матч окончен");
@@ -227,6 +228,7 @@ public class MatchTests
 			Until(() => { lock (backend.Store) return erin.User.Deserted == 1; }, "/gameEnd");
 			dave.Do("click mainMenu");
 			Until(() => PlayersRegistry.players.Count == 0 && PlayersRegistry.rooms.Count == 0, "registry cleared");
+			Until(() => room.leftGate == null && room.rightGate == null, "the room's gates destroyed with it");
 
 			Time.timeScale = 30;
 			Pause(4);

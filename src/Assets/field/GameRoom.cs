@@ -27,7 +27,7 @@ public class GameRoom
         players.RemoveAll(o => o.connection == null);
     }
 
-    ~GameRoom()
+    public void Destroy() // on the main thread when the room is removed (engine and network calls can't run in a finalizer)
     {
         if (ball != null)
         {
@@ -48,7 +48,7 @@ public class GameRoom
         {
             for (int i = 0; i < players.Count; i++)
             {
-                if (players[i] != null)
+                if (players[i] != null && players[i].connection != null)
                 {
                     players[i].connection.Disconnect();
                 }

@@ -164,6 +164,7 @@ public static class PlayersRegistry
         if (room.players.Count<1)
         {
             rooms.Remove(room);
+            room.Destroy();
         }
     }
 
@@ -189,6 +190,10 @@ public static class PlayersRegistry
     {
         var room = rooms.Find(o => o.roomId == roomId);
         rooms.Remove(room);
+        if (room != null)
+        {
+            room.Destroy();
+        }
     }
 
     public static PlayerObject FindPlayer(BoltConnection connection)
