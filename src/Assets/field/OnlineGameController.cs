@@ -97,7 +97,7 @@ public class OnlineGameController : GlobalEventListener
 
         if (isHost)
         {
-            ball.GetComponent<scr_ball_game>().ReturnBall();
+            room.ball.GetComponent<scr_ball_game>().ReturnBall();
 
             foreach (var player in room.players)
             {
@@ -148,6 +148,7 @@ public class OnlineGameController : GlobalEventListener
 
     public override void OnEvent(EndGameEvent evnt)
     {
+        results = evnt.results;
         string[] splitData = evnt.results.Split(';');
 
         resultsText.text = splitData[1];
