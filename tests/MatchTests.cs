@@ -95,11 +95,11 @@ public class MatchTests
 		Until(() => DateTime.UtcNow > end);
 	}
 
-	static Backend StartServer(out string url)
+	static Backend StartServer(out string url, int mm = 0)
 	{
 		var port = Harness.FreePort();
 		url = "http://127.0.0.1:" + port + "/api";
-		var backend = Backend.Start(port, Harness.FreePort());   // no MM server needed for a random match
+		var backend = Backend.Start(port, mm == 0 ? Harness.FreePort() : mm);   // no MM server needed for a random match
 		Harness.ResetEngine();
 		PlayersRegistry.players.Clear();
 		PlayersRegistry.rooms.Clear();
@@ -241,6 +241,58 @@ public class MatchTests
 		{
 			EngineHost.Reset();
 		}
+	}
+
+	[Fact]
+	public void FriendsMeetInTheirOwnRoomBesideAStrangersOpenOne()
+	{
+		using var backend = StartServer(out var url, 26000);   // the MM server where the clients look for it
+		using Client sam = new Client(backend, url, "sam"), anna = new Client(backend, url, "anna"), boris = new Client(backend, url, "boris");
+		lock (backend.Store) { anna.User.Friends.Add(boris.User); boris.User.Friends.Add(anna.User); }
+		try
+		{
+			Until(() => SceneManager.GetActiveScene().name == "Game");
+			sam.Play();
+			Until(() => PlayersRegistry.rooms.Count == 1);
+			boris.Sees("startButton");
+			boris.Do("click startButton");
+			Until(() => backend.MM.IsOnline(boris.User.Name));
+			anna.Sees("startButton");
+			anna.Do("click startButton");
+			anna.Do("click friendsButton");
+			anna.Sees("friendName: " + boris.User.Name);
+			anna.Do("click friendlyMatchButton");
+			boris.Sees("requestText");
+			boris.Do("click acceptRequestButton");
+			Until(() => PlayersRegistry.rooms.Exists(r => r.ball != null), "friendly room built");
+			Assert.Equal(new[] { "anna", "boris" }, PlayersRegistry.rooms.Single(r => r.ball != null).players.Select(p => p.nick).OrderBy(n => n));
+			Assert.Equal("sam", PlayersRegistry.rooms.Single(r => r.ball == null).players.Single().nick);
+			anna.Sees("Name: anna");   // the match shows her name: built beside sam's room, which has no ball yet
+
+			sam.Do("click cancelSearchButton");   // his room goes; his next one takes an id no room holds
+			Until(() => PlayersRegistry.rooms.Count == 1);
+			sam.Do("click playButton");
+			Until(() => PlayersRegistry.rooms.Count == 2);
+			Assert.NotEqual(PlayersRegistry.rooms[0].roomId, PlayersRegistry.rooms[1].roomId);
+		}
+		finally
+		{
+			EngineHost.Reset();
+		}
+	}
+
+	[Fact]
+	public void NetworkManagerFillsTheCallersAnswer()
+	{
+		int port = Harness.FreePort();
+		using var backend = Backend.Start(port, Harness.FreePort());
+		Harness.ResetEngine();
+		var manager = new GameObject("networkManager").AddComponent<NetworkManager>();
+		manager.url = "http://127.0.0.1:" + port + "/api";
+		var answer = new SingInManager.ServerAnswer();
+		manager.SendRequest("/getRewards", ref answer);
+		Harness.Until(() => answer.response.success == "true");
+		Assert.Equal("100", answer.response.data.rewards.gold_for_win);
 	}
 
 	[Fact]

@@ -269,7 +269,7 @@ public class ServerCallbacks : Bolt.GlobalEventListener
 
                 for (int m = 0; m < PlayersRegistry.rooms.Count; m++)
                 {
-                    if (PlayersRegistry.rooms[m] != current_room)
+                    if (PlayersRegistry.rooms[m] != current_room && PlayersRegistry.rooms[m].ball != null) // a room not built yet (or over) has no ball, gates or spawned players in play
                     {
                         for (int j = 0; j < PlayersRegistry.rooms[m].players.Count; j++)
                         {

@@ -40,7 +40,7 @@ public class NetworkManager : MonoBehaviour
 		{
 			try
 			{
-				data = JsonUtility.FromJson<T>(www.text);
+				JsonUtility.FromJsonOverwrite(www.text, data); // fills the caller's object: a coroutine cannot set its ref variable
 			}
 			catch (System.Exception e)
 			{

@@ -53,7 +53,7 @@ public static class PlayersRegistry
         player.connection.UserData = connection;
 
         var room = new GameRoom();
-        room.roomId = rooms.Count;
+        room.roomId = rooms.Count == 0 ? 0 : rooms[rooms.Count - 1].roomId + 1; // above every id in use, as rooms are added in order
         room.gameToken = gametoken;
         BoltConsole.Write("Created room ID: " + room.roomId);
         Console.WriteLine("Created room ID: " + room.roomId);
@@ -80,7 +80,7 @@ public static class PlayersRegistry
     public static void SearchRoom(BoltConnection connection, string token)
     {
         BoltConsole.Write("Start search rooms");
-        if (FindRoom(token) == null)
+        if (token == "0") // PlayerProtocolToken's gameToken without a friendly match
         {
             BoltConsole.Write("isn't friendly match");
             BoltConsole.Write("Search room", Color.green);
@@ -90,7 +90,7 @@ public static class PlayersRegistry
                 var FreeRoomRandom = rooms.Find(rm =>
                 {
                     bool close = true;
-                    return rm.closed != close;
+                    return rm.closed != close && rm.gameToken == string.Empty;
                 });
 
                 if (FreeRoomRandom != null)
@@ -117,7 +117,7 @@ public static class PlayersRegistry
                 var player = players.Find(plr => plr.connection == connection);
                 var FreeRoom = rooms.Find(rm =>
                 {
-                    return rm.closed == false && rm.gameToken == player.token;
+                    return rm.closed == false && rm.gameToken == player.gameToken;
                 });
                 if (FreeRoom != null)
                 {
@@ -129,6 +129,11 @@ public static class PlayersRegistry
                     BoltConsole.Write("Have no free fooms, creating new room", Color.green);
                     CreateRoom(connection, player.gameToken);
                 }
+            }
+            else
+            {
+                BoltConsole.Write("Creating first room", Color.green);
+                CreateRoom(connection, token);
             }
         }
     }
