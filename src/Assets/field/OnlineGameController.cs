@@ -97,7 +97,7 @@ public class OnlineGameController : GlobalEventListener
 
         if (isHost)
         {
-            ball.GetComponent<scr_ball_game>().ReturnBall();
+            room.ball.GetComponent<scr_ball_game>().ReturnBall();
 
             foreach (var player in room.players)
             {
@@ -109,6 +109,10 @@ public class OnlineGameController : GlobalEventListener
     public void ApplyBonus(int bonusId, BoltConnection connection)
     {
         PlayerObject plr = PlayersRegistry.FindPlayer(connection);
+        if (System.Array.IndexOf(plr.wearedBonuses.Split(','), bonusId.ToString()) < 0)
+        {
+            return; // only a bonus the player wears
+        }
         plr.usingBonuses += bonusId + ",";
         int target;
         playerBonusesList.TryGetValue(bonusId, out target);
@@ -144,6 +148,7 @@ public class OnlineGameController : GlobalEventListener
 
     public override void OnEvent(EndGameEvent evnt)
     {
+        results = evnt.results;
         string[] splitData = evnt.results.Split(';');
 
         resultsText.text = splitData[1];
