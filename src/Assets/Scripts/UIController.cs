@@ -625,6 +625,7 @@ public class UIController : MonoBehaviour
 
             FillNewsList();
 
+            if (waitCollect != null) StopCoroutine(waitCollect);
             waitCollect = StartCoroutine(BonusTime());
             StartCoroutine(Updating());
         }
@@ -1493,8 +1494,8 @@ public class UIController : MonoBehaviour
     public void StartTimer()
     {
         
-        StopAllCoroutines();
-        StartCoroutine(BonusTime());
+        if (waitCollect != null) StopCoroutine(waitCollect);
+        waitCollect = StartCoroutine(BonusTime());
         
     }
     IEnumerator BonusTime()
