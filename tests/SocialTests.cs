@@ -132,6 +132,25 @@ public class SocialTests
 	}
 
 	[Fact]
+	public void ChatPollingKeepsToItsOwnAnswersAndOutlastsTheEverydayBonusAsTheMMTickDoes()
+	{
+		using var b = Harness.Serve(out var url);
+		Friends(b);
+		using var bob = new Bob();
+		var ui = SignIn(url);
+		Harness.Run("click chatButton");   // polls the history every 5 s
+		Harness.Run("click friendsButton");
+		ui.UpdateChat();   // a poll while the friends list is awaited
+		Harness.Until(() => Listed(ui) == "friend(Clone) BOBBY");
+		Harness.Run("click everydayBonusButton");
+		Harness.Idle();
+		lock (b.Store) b.Store.Chat.Add(new BackendChatLine { User = b.Store.Users[1], Text = "hi all" });
+		Harness.Until(() => ui.chatHistory.Count == 1, 7);
+		bob.Mm.CreateInvite("ALICE");
+		bob.Sees(() => ui.incomeRequest.gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void TopListsPlayersByWins()
 	{
 		using var b = Harness.Serve(out var url);

@@ -982,6 +982,7 @@ public class UIController : MonoBehaviour
 
     IEnumerator Send(string url)
     {
+        State state = currentState; // состояние этого запроса: пока ждём ответ, другой запрос может сменить currentState
         if (currentState != State.Chat)
         {
             GetComponent<SingInManager>().waitScreen.SetActive(true);
@@ -997,6 +998,7 @@ public class UIController : MonoBehaviour
         {
             yield return null;
         }
+        currentState = state;
 
 
         Debug.Log(www.text);
