@@ -243,7 +243,7 @@ public class SingInManager : MonoBehaviour
             Profile prf = new Profile(); // создание новго пользователя
             prf.login = regLogin.text.ToUpper(); // вход пользователя в верхний регистр
             prf.password = regPassword.text; // присваивание пользователю пароля
-            string url1 = url + "/registration?data=" + Crypt(prf);
+            string url1 = url + "/registration?data=" + WWW.EscapeURL(Crypt(prf));
             Send(url1); // отправка данных на сревер для регистрации
         }
     }
@@ -507,7 +507,7 @@ public class SingInManager : MonoBehaviour
         else
         {
             currentState = State.SignIn;
-            string url1 = url + "/passwordlogin?data=" + Crypt(prf);
+            string url1 = url + "/passwordlogin?data=" + WWW.EscapeURL(Crypt(prf));
             Send(url1);
         }
     }
