@@ -161,6 +161,16 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void FreeSpinTakenSinceTheSignInShowsTheServersErrorAndNoPrize()
+	{
+		using var b = SignIn();
+		lock (b.Store) b.Store.Users[0].FreeFortuneDay = DateTime.Today;   // spun on another device
+		Shows("exeptionText: Бесплатное вращение уже использовано", "click wheelButton", "click freeSpinButton");
+		Assert.Null(GameObject.Find("prizeWindow"));
+		Assert.True(Harness.Find("donateSpinButton").GetComponent<Button>().interactable);
+	}
+
+	[Fact]
 	public void DonateSpinWithTooFewGems()
 	{
 		using var b = SignIn(u => u.Gems = 50);

@@ -374,7 +374,8 @@ public class UIController : MonoBehaviour
         angle = 0;
         wheel.GetComponent<RectTransform>().localEulerAngles = Vector3.zero;
         float rot = 360f;
-        int sectorId = 1;
+        int sectorId = 0; // 0: в ответе нет сектора
+        string error = LocManager.GetLoc(107);
         Debug.Log(rot);
         Debug.Log(sectorId);
         int item_id = 0;
@@ -392,6 +393,7 @@ public class UIController : MonoBehaviour
             {
                 Debug.Log(www.text);
                 var a = JsonUtility.FromJson<SingInManager.ServerAnswer>(www.text);
+                error = a.response.errortext;
                 sectorId = int.Parse(a.response.data.sector_id);
                 item_id = int.Parse(a.response.data.item_id);
             }
@@ -399,6 +401,14 @@ public class UIController : MonoBehaviour
             {
                 Debug.Log("Parce error!");
             }
+        }
+        if (sectorId == 0) // сервер ничего не выдал: без приза, с его ошибкой
+        {
+            SoundManager.instance.GetSoundController("fortune_wheel").StopPlaying();
+            isRotate = false;
+            wheel.GetComponent<FortuneWheel>().donate.interactable = true;
+            callError(error);
+            yield break;
         }
 
         Debug.Log("Sector " + sectorId);
