@@ -225,6 +225,22 @@ public class AccountTests
 	}
 
 	[Fact]
+	public void LoginBonusErrorOrUnreadableReplyTakesTheWaitScreenDown()
+	{
+		using var b = Harness.Serve(out var url);
+		Harness.StartClient(url);
+		Harness.SignUp("alice");
+		lock (b.Store) b.Store.Users[0].LoginBonusDay = DateTime.Today;   // taken on another device
+		Harness.Do("click pickBonusButton");
+		Harness.Idle();
+		Assert.Contains("exeptionText: Бонус за вход уже получен", Screen());
+		SingInManager.url = url + "/gone";   // answered "Not found", no JSON
+		Ui.LoginBonusPick();
+		Harness.Idle();
+		Assert.NotNull(GameObject.Find("criticalError"));
+	}
+
+	[Fact]
 	public void BuyingAKeyCostsGemsUntilThereAreTooFew()
 	{
 		using var b = Harness.Serve(out var url);

@@ -935,12 +935,15 @@ public class UIController : MonoBehaviour
                 }
                 else
                 {
+                    GetComponent<SingInManager>().waitScreen.SetActive(false);
                     callError(GetComponent<SingInManager>().serverAnswer.response.errortext);
                 }
             }
             catch (Exception e)
             {
                 Debug.Log(e.Message);
+                GetComponent<SingInManager>().waitScreen.SetActive(false);
+                criticalError.SetActive(true);
             }
         }
     }
