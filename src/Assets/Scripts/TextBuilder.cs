@@ -78,7 +78,7 @@ public class TextBuilder : MonoBehaviour
         for (int i = 0; i < result.Count; i++)
         {
             periodicity = 0;
-            for (int j = i + 1; j < result.Count - 1; j++)
+            for (int j = 0; j < result.Count; j++)
             {
                 for (int k = 0; k < result[j].nextWords.Count; k++)
                 {
@@ -114,6 +114,7 @@ public class TextBuilder : MonoBehaviour
         if (result.Count > 0)
         {
             List<Word> lst = result.FindAll(wd => wd.firstPlacePeriodicity == 1 && wd.nextWords.Count > 2);
+            if (lst.Count == 0) return text; // нет слова, с которого начать фразу
 
             string currentWord = lst[UnityEngine.Random.Range(0, lst.Count)].word;
             text += currentWord + " ";
