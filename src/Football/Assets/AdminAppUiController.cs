@@ -29,9 +29,9 @@ public class AdminAppUiController : MonoBehaviour
         }
         set
         {
-            if (value.Length > 0)
+            if (int.TryParse(value, out int number))
             {
-                _version = int.Parse(value) > 0 ? int.Parse(value) : _version; versionButton.interactable = int.Parse(value) > 0 ? true : false;
+                _version = number > 0 ? number : _version; versionButton.interactable = number > 0 ? true : false;
             }
             else
             {
@@ -194,7 +194,7 @@ public class AdminAppUiController : MonoBehaviour
                 Debug.Log(e.Message);
             }
         }
-
+        www.Dispose();
 
     }
 }
