@@ -384,6 +384,7 @@ public class SingInManager : MonoBehaviour
         {
             waitScreen.ShowWarnig(true);
         }
+        www.Dispose();
     }
 
     public static string CheckError(string json)
