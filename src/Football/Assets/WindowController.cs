@@ -57,6 +57,7 @@ public class WindowController : MonoBehaviour
 
     public void CLoseLastWindow()
     {
+        if (openedWindows.Count == 0) return;
         openedWindows[openedWindows.Count - 1].SetActive(false);
         if (openedWindows.Count > 1)
             openedWindows[openedWindows.Count - 2].SetActive(true);
