@@ -324,7 +324,7 @@ class BackendApi
 
     object Chat(BackendUser u, BackendQuery q)
     {
-        string msg = q["msg"] ?? "";
+        string msg = q.Form("msg") ?? "";
         if (msg.Length < 2) return Fail("1", "Сообщение слишком короткое");
         S.Chat.Add(new BackendChatLine { User = u, Text = msg });
         if (S.Chat.Count > 50) S.Chat.RemoveAt(0);

@@ -987,7 +987,7 @@ public class UIController : MonoBehaviour
         {
             int timestamp = (int) (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
             string _url = url + "chat?token=" + PlayerPrefs.GetString("token") + "&msg=" +
-                          chatInput.text.Replace(" ", "%20") + "&time=" + timestamp;
+                          WWW.EscapeURL(chatInput.text) + "&time=" + timestamp;
             StartCoroutine(Send(_url));
             chatInput.text = string.Empty;
         }
