@@ -78,4 +78,15 @@ public class AdminTests
 			Assert.Equal("3", logged);
 		});
 	}
+
+	[Fact]
+	public void AdminLoadsTheCatalogFromItsDataPathOnAnyMachine()
+	{
+		Harness.ResetEngine();
+		Host.Start("admin", "http://127.0.0.1:1/api");
+		Harness.Find("Admin").GetComponent<AdminAppUiController>().dataPath = Path.Combine(AppContext.BaseDirectory, "Resources/Data.json");
+		Harness.Run("click load");
+		EngineHost.Frame();
+		Assert.Contains("Canvas/Admin/content/item5/id: ID 5", Harness.Run("screen"));
+	}
 }

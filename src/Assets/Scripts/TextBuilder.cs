@@ -15,10 +15,11 @@ public class TextBuilder : MonoBehaviour
     }
 
     public List<Word> result = new List<Word>();
+    public string chatPath = "C:/work/football/source/Balls with the Bolt/Builds/chat.txt"; // текст чата на машине, где запущена сборка
 
     void Parse()
     {
-        string parse = File.ReadAllText("C:/work/football/source/Balls with the Bolt/Builds/chat.txt");
+        string parse = File.ReadAllText(chatPath);
 
         string[] sentences = parse.Split(new char[] { '.', '?', '!' });
 

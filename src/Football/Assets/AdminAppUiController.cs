@@ -92,6 +92,8 @@ public class AdminAppUiController : MonoBehaviour
     public Button itemsButton;
     public Button versionButton;
 
+    public string dataPath = "C:/work/football/source/Balls with the Bolt/Builds/Ball_Data/Data.json"; // каталог предметов на машине, где запущен инструмент
+
     [ContextMenu("Load")]
     void LoadWears()
     {
@@ -107,7 +109,7 @@ public class AdminAppUiController : MonoBehaviour
 
     public void LoadItems()
     {
-        Items response = JsonUtility.FromJson<Items>(File.ReadAllText("C:/work/football/source/Balls with the Bolt/Builds/Ball_Data/Data.json"));
+        Items response = JsonUtility.FromJson<Items>(File.ReadAllText(dataPath));
         foreach (ShopController.Wear wr in response.wears)
         {
             GameObject go = Instantiate(itemPrefab, content);
