@@ -374,7 +374,8 @@ public class UIController : MonoBehaviour
         angle = 0;
         wheel.GetComponent<RectTransform>().localEulerAngles = Vector3.zero;
         float rot = 360f;
-        int sectorId = 1;
+        int sectorId = 0; // 0: в ответе нет сектора
+        string error = LocManager.GetLoc(107);
         Debug.Log(rot);
         Debug.Log(sectorId);
         int item_id = 0;
@@ -392,6 +393,7 @@ public class UIController : MonoBehaviour
             {
                 Debug.Log(www.text);
                 var a = JsonUtility.FromJson<SingInManager.ServerAnswer>(www.text);
+                error = a.response.errortext;
                 sectorId = int.Parse(a.response.data.sector_id);
                 item_id = int.Parse(a.response.data.item_id);
             }
@@ -399,6 +401,14 @@ public class UIController : MonoBehaviour
             {
                 Debug.Log("Parce error!");
             }
+        }
+        if (sectorId == 0) // сервер ничего не выдал: без приза, с его ошибкой
+        {
+            SoundManager.instance.GetSoundController("fortune_wheel").StopPlaying();
+            isRotate = false;
+            wheel.GetComponent<FortuneWheel>().donate.interactable = true;
+            callError(error);
+            yield break;
         }
 
         Debug.Log("Sector " + sectorId);
@@ -625,6 +635,7 @@ public class UIController : MonoBehaviour
 
             FillNewsList();
 
+            if (waitCollect != null) StopCoroutine(waitCollect);
             waitCollect = StartCoroutine(BonusTime());
             StartCoroutine(Updating());
         }
@@ -924,12 +935,15 @@ public class UIController : MonoBehaviour
                 }
                 else
                 {
+                    GetComponent<SingInManager>().waitScreen.SetActive(false);
                     callError(GetComponent<SingInManager>().serverAnswer.response.errortext);
                 }
             }
             catch (Exception e)
             {
                 Debug.Log(e.Message);
+                GetComponent<SingInManager>().waitScreen.SetActive(false);
+                criticalError.SetActive(true);
             }
         }
     }
@@ -973,7 +987,7 @@ public class UIController : MonoBehaviour
         {
             int timestamp = (int) (DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds;
             string _url = url + "chat?token=" + PlayerPrefs.GetString("token") + "&msg=" +
-                          chatInput.text.Replace(" ", "%20") + "&time=" + timestamp;
+                          WWW.EscapeURL(chatInput.text) + "&time=" + timestamp;
             StartCoroutine(Send(_url));
             chatInput.text = string.Empty;
         }
@@ -981,6 +995,7 @@ public class UIController : MonoBehaviour
 
     IEnumerator Send(string url)
     {
+        State state = currentState; // состояние этого запроса: пока ждём ответ, другой запрос может сменить currentState
         if (currentState != State.Chat)
         {
             GetComponent<SingInManager>().waitScreen.SetActive(true);
@@ -996,6 +1011,7 @@ public class UIController : MonoBehaviour
         {
             yield return null;
         }
+        currentState = state;
 
 
         Debug.Log(www.text);
@@ -1493,8 +1509,8 @@ public class UIController : MonoBehaviour
     public void StartTimer()
     {
         
-        StopAllCoroutines();
-        StartCoroutine(BonusTime());
+        if (waitCollect != null) StopCoroutine(waitCollect);
+        waitCollect = StartCoroutine(BonusTime());
         
     }
     IEnumerator BonusTime()

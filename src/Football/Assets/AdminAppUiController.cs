@@ -29,9 +29,9 @@ public class AdminAppUiController : MonoBehaviour
         }
         set
         {
-            if (value.Length > 0)
+            if (int.TryParse(value, out int number))
             {
-                _version = int.Parse(value) > 0 ? int.Parse(value) : _version; versionButton.interactable = int.Parse(value) > 0 ? true : false;
+                _version = number > 0 ? number : _version; versionButton.interactable = number > 0 ? true : false;
             }
             else
             {
@@ -92,6 +92,8 @@ public class AdminAppUiController : MonoBehaviour
     public Button itemsButton;
     public Button versionButton;
 
+    public string dataPath = "C:/work/football/source/Balls with the Bolt/Builds/Ball_Data/Data.json"; // каталог предметов на машине, где запущен инструмент
+
     [ContextMenu("Load")]
     void LoadWears()
     {
@@ -107,7 +109,7 @@ public class AdminAppUiController : MonoBehaviour
 
     public void LoadItems()
     {
-        Items response = JsonUtility.FromJson<Items>(File.ReadAllText("C:/work/football/source/Balls with the Bolt/Builds/Ball_Data/Data.json"));
+        Items response = JsonUtility.FromJson<Items>(File.ReadAllText(dataPath));
         foreach (ShopController.Wear wr in response.wears)
         {
             GameObject go = Instantiate(itemPrefab, content);
@@ -194,7 +196,7 @@ public class AdminAppUiController : MonoBehaviour
                 Debug.Log(e.Message);
             }
         }
-
+        www.Dispose();
 
     }
 }
