@@ -70,6 +70,7 @@ public class MMServer
         }
         catch (SocketException) { } // stopped
         catch (ObjectDisposedException) { }
+        catch (InvalidOperationException) { } // stopped before the first accept
     }
 
     void Serve(Connection c)
