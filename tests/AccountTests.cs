@@ -1,4 +1,4 @@
-// J2–J12: registration, sign-in, auto sign-in, password, name, log-out, news, bonuses, key, invite code and sound,
+// Registration, sign-in, auto sign-in, password, name, log-out, news, bonuses, key, invite code and sound,
 // through the host's Menu scene and the backend stand-in.
 using System;
 using System.Linq;

@@ -1,4 +1,4 @@
-// J34: the admin tool (host's Admin scene) against the backend stand-in: catalog, prices, news, version.
+// The admin tool (host's Admin scene) against the backend stand-in: catalog, prices, news, version.
 using System;
 using System.IO;
 using System.Linq;

@@ -75,7 +75,7 @@ public static class Harness
 		Do("click startButton");
 	}
 
-	// Starts the client and signs in through the Autorisation window (J3), past the start screen.
+	// Starts the client and signs in through the Autorisation window, past the start screen.
 	public static void SignIn(string url, string login, string password)
 	{
 		StartClient(url);

@@ -1,5 +1,5 @@
-// J23–J33: the online match. The game server runs in this process (Server and Game scenes of the host); the players
-// are `Player client` processes signed in with a saved token (J4) and driven through their console.
+// The online match. The game server runs in this process (Server and Game scenes of the host); the players
+// are `Player client` processes signed in with a saved token and driven through their console.
 using System;
 using System.Collections;
 using System.Diagnostics;
@@ -121,9 +121,9 @@ public class MatchTests
 		using Client alice = new Client(backend, url, "alice", 2), bob = new Client(backend, url, "bobby"), stale = new Client(backend, url, "carol");
 		try
 		{
-			Until(() => SceneManager.GetActiveScene().name == "Game" && ServerCallbacks.win_gold == 100, "J23");
+			Until(() => SceneManager.GetActiveScene().name == "Game" && ServerCallbacks.win_gold == 100, "the server's Game scene and rewards");
 
-			UIController.version = 3;   // J24: a client of another version is disconnected
+			UIController.version = 3;   // a client of another version is disconnected
 			stale.Play();
 			stale.Sees(ServerDown);
 			Assert.Empty(PlayersRegistry.players);
@@ -134,7 +134,7 @@ public class MatchTests
 			Until(() => PlayersRegistry.players.Count == 1);
 			UnityEngine.Random.InitState(0);   // puts the first player (players[0]) on the right: /gameResult must not take it for the left one
 			bob.Play();
-			foreach (var c in new[] { alice, bob })   // J25
+			foreach (var c in new[] { alice, bob })   // both see the match with both names
 			{
 				c.Sees("timer/leftName: bobby");
 				c.Sees("timer/rightName: alice");
@@ -145,32 +145,32 @@ public class MatchTests
 			var b = room.players.Find(p => p.nick == "bobby");
 			Assert.Equal("18,53,70,", a.player.GetState<IPlayersState>().wearedItems);
 
-			alice.Sees("bonus1/label");   // J31: bonus 2 shrinks the opponent
+			alice.Sees("bonus1/label");   // bonus 2 shrinks the opponent
 			alice.Do("click bonus1");
-			Until(() => a.usingBonuses == "2," && b.player.transform.localScale.y == 0.75f, "J31");
+			Until(() => a.usingBonuses == "2," && b.player.transform.localScale.y == 0.75f, "bonus 2 shrinks the opponent");
 			UnityEngine.Object.FindObjectOfType<OnlineGameController>().ApplyBonus(2, b.connection);   // one bobby does not wear: not applied
 			Assert.Equal("", b.usingBonuses);
 
-			var bobby = b.player.GetComponent<scr_playerController>();   // J26 with the second player, whose opponent is updated first
+			var bobby = b.player.GetComponent<scr_playerController>();   // move and kick with the second player, whose opponent is updated first
 			bob.Do("key D down");
-			Until(() => bobby.canKick, "J26 move to the ball");
+			Until(() => bobby.canKick, "move to the ball");
 			bob.Do("key D up");
 			Pause(0.5f);
 			bob.Do("click kick");
-			Until(() => room.ball.GetComponent<Rigidbody2D>().velocity.x > 0, "J26 kick");
+			Until(() => room.ball.GetComponent<Rigidbody2D>().velocity.x > 0, "kick");
 
-			var syncers = UnityEngine.Object.FindObjectsOfType<FootballPlayerSyncer>();   // J32
+			var syncers = UnityEngine.Object.FindObjectsOfType<FootballPlayerSyncer>();   // the kick animation is synced
 			Assert.Equal(new[] { a.player, b.player }.OrderBy(e => e.networkId.PackedValue), syncers.Select(s => s.player.entity).OrderBy(e => e.networkId.PackedValue));
 			syncers[0].state.footRotate = Quaternion.Euler(0, 0, 30);
 			Pause(0.2f);
 			Assert.Equal(Quaternion.Euler(0, 0, 30), syncers[0].player.state.footRotate.Rotation);
 			Assert.Contains(UnityEngine.Object.FindObjectsOfType<Trace>(), t => Mathf.Abs(t.transform.position.x - b.player.transform.position.x) < 0.01f);
 
-			alice.Sees("leftGoals: 1");   // J27: the kicked ball went past the right gate's line
+			alice.Sees("leftGoals: 1");   // the kicked ball went past the right gate's line
 			bob.Sees("leftGoals: 1");
 			Assert.Equal(new Vector3(-5, -3), b.player.transform.position);
 
-			Time.timeScale = 30;   // J28
+			Time.timeScale = 30;   // both halves run out
 			alice.Sees("resultsLabel: Defeat");
 			bob.Sees("resultsLabel: Win!");
 			Pause(1);
@@ -184,10 +184,10 @@ public class MatchTests
 			alice.Do("click mainMenu");
 			alice.Sees("startButton");
 
-			var server = UnityEngine.Object.FindObjectOfType<ServerCallbacks>();   // J30
+			var server = UnityEngine.Object.FindObjectOfType<ServerCallbacks>();   // an exception reloads the server
 			server.StartCoroutine(Fail());
 			bob.Sees("startButton");
-			Until(() => UnityEngine.Object.FindObjectOfType<ServerCallbacks>() is ServerCallbacks now && now != server && BoltNetwork.isServer, "J30");
+			Until(() => UnityEngine.Object.FindObjectOfType<ServerCallbacks>() is ServerCallbacks now && now != server && BoltNetwork.isServer, "the server reloads");
 			Assert.Empty(PlayersRegistry.players);
 			Assert.Empty(PlayersRegistry.rooms);
 		}

@@ -1,4 +1,4 @@
-// J35 prototype menu, J36 its mini-game, J37 prototype match (scr_netInit, scr_player2Controller, bonusApply,
+// The prototype menu, its mini-game and the prototype match (scr_netInit, scr_player2Controller, bonusApply,
 // scr_bonusActivator, scr_bonus, scr_inGame): the prototype's scenes as the host example's `prototype` mode builds them.
 using System.Linq;
 using UnityEngine;

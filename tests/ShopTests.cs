@@ -1,4 +1,4 @@
-// J13–J18: shop, bonus slots, arena bonuses and fortune wheel through the host's Menu scene and the backend stand-in.
+// Shop, bonus slots, arena bonuses and fortune wheel through the host's Menu scene and the backend stand-in.
 using System;
 using System.Linq;
 using UnityEngine;

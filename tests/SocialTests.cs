@@ -1,5 +1,5 @@
-// J19–J22: friends, chat, top players and the friendly match through the host's Menu scene, signed in as ALICE against
-// the backend stand-in; in J22 the other player (BOBBY) is an MMClient of src/FootballClient (the engine is one per process).
+// Friends, chat, top players and the friendly match through the host's Menu scene, signed in as ALICE against
+// the backend stand-in; in the friendly match the other player (BOBBY) is an MMClient of src/FootballClient (the engine is one per process).
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// J1: the client's start through the host's Preloader and Menu scenes.
+// The client's start through the host's Preloader and Menu scenes.
 using System.IO;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// J38 windows and small widgets, J39 TextBuilder, J40 catalog tools (ShopController), J41 decorations.
+// Windows and small widgets, TextBuilder, catalog tools (ShopController) and decorations.
 using System;
 using System.Collections.Generic;
 using System.IO;
