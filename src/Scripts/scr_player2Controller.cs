@@ -519,7 +519,7 @@ public class scr_player2Controller : Bolt.EntityBehaviour<IPlayersState>
 
 
             case "def":
-                GameObject def = Instantiate(Resources.Load("obj_rightDef"), new Vector2(11, -5), Quaternion.identity) as GameObject;
+                Instantiate(Resources.Load("obj_rightDef"), new Vector2(11, -5), Quaternion.identity);
                 break;
 
 

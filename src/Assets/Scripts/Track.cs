@@ -25,7 +25,7 @@ public class Track : ScriptableObject
         {
             Debug.Log("Loading sound for " + clipName);
             string path = "Sounds/" + clipName;                                     // adding the root directory to path
-            clip = (AudioClip)Resources.Load<AudioClip>(path);
+            clip = Resources.Load<AudioClip>(path);
         }
         else
         {

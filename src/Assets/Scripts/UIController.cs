@@ -810,7 +810,7 @@ public class UIController : MonoBehaviour
             stat.sprite = EmptyStar;
         }
 
-        float a = (float) exp / 25;
+        float a = exp / 25;
         rank = (int) a;
 
         level.text = LocManager.GetLoc(45) + " " + ((int) a);

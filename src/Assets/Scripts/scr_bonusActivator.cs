@@ -35,9 +35,9 @@ public class scr_bonusActivator : GlobalEventListener
     }
     public void TapBonus()
     {
-        GameObject bonus = Instantiate(Resources.Load("obj_bonus1"), new Vector2(x + 1, y + 2), Quaternion.identity) as GameObject;
-        GameObject bonus2 = Instantiate(Resources.Load("obj_bonus2"), new Vector2(x + 2, y), Quaternion.identity) as GameObject;
-        GameObject bonus3 = Instantiate(Resources.Load("obj_bonus3"), new Vector2(x + 1, y - 2), Quaternion.identity) as GameObject;
+        Instantiate(Resources.Load("obj_bonus1"), new Vector2(x + 1, y + 2), Quaternion.identity);
+        Instantiate(Resources.Load("obj_bonus2"), new Vector2(x + 2, y), Quaternion.identity);
+        Instantiate(Resources.Load("obj_bonus3"), new Vector2(x + 1, y - 2), Quaternion.identity);
         gameObject.GetComponent<SpriteRenderer>().color = new Vector4(1, 1, 1, 0.2f);
         bonusCreated = true;
     }

@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using static ShopController;
 using Bolt; 
 using UdpKit;
-using static Bonus;
 
 public class scr_playerController : Bolt.EntityEventListener<IPlayersState>
 {
@@ -100,7 +99,7 @@ public class scr_playerController : Bolt.EntityEventListener<IPlayersState>
                 {
                     var wrBns = WearStock.instance.wears.Find(w => w.id == int.Parse(arBns[i]));
                     ControlButtons.instance.bonusButtons[i].settings.bonusSprite.sprite = wrBns.Sprite;
-                    ControlButtons.instance.bonusButtons[i].settings.type = (BonusType)wrBns.BonusType;
+                    ControlButtons.instance.bonusButtons[i].settings.type = wrBns.BonusType;
                     ControlButtons.instance.bonusButtons[i].settings.BonusId =  wrBns.id;
                     ControlButtons.instance.bonusButtons[i].settings.isLegendary = wrBns.isLegendary;
                     ControlButtons.instance.bonusButtons[i].gameObject.SetActive(true);
@@ -597,7 +596,7 @@ public class scr_playerController : Bolt.EntityEventListener<IPlayersState>
                 Debug.Log("POWER SHOT");
                 break;
             case 9:
-                var def = (GameObject)Instantiate(Resources.Load("obj_leftDef"), new Vector2(-9.5f, -4), Quaternion.identity);
+                Instantiate(Resources.Load("obj_leftDef"), new Vector2(-9.5f, -4), Quaternion.identity);
                 break;
             case 10:
                 timer.timeLeft += 30;
