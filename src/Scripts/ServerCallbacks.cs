@@ -146,8 +146,7 @@ public class ServerCallbacks : Bolt.GlobalEventListener
                 RemoveRoomEvent evt = RemoveRoomEvent.Create(otherPlayer);
                 evt.Send();
 
-                PlayerObject player = PlayersRegistry.players.Find(plr1 => plr1.connection == connection);
-                SendLeaveGame(player);
+                SendLeaveGame(plr);
                 room.ended = true; // the match is over: the one left is not a leaver, the ball's clock stops
                 if (room.ball) BoltNetwork.Destroy(room.ball.gameObject);
             }

@@ -53,8 +53,7 @@ public class scr_playerController : Bolt.EntityEventListener<IPlayersState>
             UnityEngine.Debug.Log(state.wearedItems);
             yield return null;
         }
-        string wrs = string.Empty;
-        wrs = state.wearedItems;
+        string wrs = state.wearedItems;
 		wrs = wrs.Remove(wrs.Length - 1); // Afterlast symbol is always "," 
 		UnityEngine.Debug.Log("Wears: " + wrs);
 
@@ -82,8 +81,7 @@ public class scr_playerController : Bolt.EntityEventListener<IPlayersState>
             {
                 yield return null; 
             } 
-            string bns = string.Empty;
-            bns = state.wearedBonuses;
+            string bns = state.wearedBonuses;
             bns = bns.Remove(bns.Length - 1); // Afterlast symbol is always "," 
             UnityEngine.Debug.Log("Weared bonuses" + bns);
 

@@ -897,8 +897,7 @@ public class ShopController : MonoBehaviour
         {
             if(GC.bonuses.Count < specificCount)
             {
-                int a = 0;
-                a = GC.bonuses.Find(bn => bn == FindWearById(currentBuyButton.choosedItems[0]).id);
+                int a = GC.bonuses.Find(bn => bn == FindWearById(currentBuyButton.choosedItems[0]).id);
                 if(a == 0)
                 {
                     GC.bonuses.Add(FindWearById(currentBuyButton.choosedItems[0]).id);
@@ -906,8 +905,7 @@ public class ShopController : MonoBehaviour
                 }
             } else
             {
-                int a = 0;
-                a = GC.bonuses.Find(bn => bn == FindWearById(currentBuyButton.choosedItems[0]).id);
+                int a = GC.bonuses.Find(bn => bn == FindWearById(currentBuyButton.choosedItems[0]).id);
                 if (a == 0)
                 {
                     FindWearById(GC.bonuses[0]).isWearing = false;

@@ -403,8 +403,7 @@ public class SingInManager : MonoBehaviour
 
     ServerAnswer ParceAnswer(ServerAnswer answer)
     {
-        ServerAnswer test = new ServerAnswer() { response = { errortext = answer.response.errortext,success=answer.response.success,errorcode=answer.response.errorcode } };
-        return test;
+        return new ServerAnswer() { response = { errortext = answer.response.errortext,success=answer.response.success,errorcode=answer.response.errorcode } };
     }
 
     bool CopyCheck(Profile prof)

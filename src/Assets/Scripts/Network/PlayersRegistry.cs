@@ -87,11 +87,7 @@ public static class PlayersRegistry
             if (rooms.Count != 0)
             {
                 BoltConsole.Write("Looking free room", Color.green);
-                var FreeRoomRandom = rooms.Find(rm =>
-                {
-                    bool close = true;
-                    return rm.closed != close && rm.gameToken == string.Empty;
-                });
+                var FreeRoomRandom = rooms.Find(rm => !rm.closed && rm.gameToken == string.Empty);
 
                 if (FreeRoomRandom != null)
                 {

@@ -22,8 +22,7 @@ public class SoundManager : MonoBehaviour
 
     public void SetVolumeForAllControllers()
     {
-        float volume = PlayerPrefs.GetFloat("Volume", 1);
-        _volume = volume;
+        _volume = PlayerPrefs.GetFloat("Volume", 1);
         foreach (SoundController controller in listOfControllers)
         {
             controller.SetVolume(_volume);
