@@ -259,10 +259,10 @@ public class scr_player2Controller : Bolt.EntityBehaviour<IPlayersState>
             entity.QueueInput(HitupCommand.Create());
         }
 
-        IBallInput ball = Ball.Create();
-        ball.HInput = hInput;
+        IBallInput input = Ball.Create();
+        input.HInput = hInput;
 
-        entity.QueueInput(ball);
+        entity.QueueInput(input);
     }
 
     /// <summary>

@@ -622,9 +622,9 @@ public class UIController : MonoBehaviour
                 {
                     
                     LoginBonus.SetActive(true);
-                    foreach (var VARIABLE in loginBonusDays)
+                    foreach (var day in loginBonusDays)
                     {
-                        VARIABLE.SetDayDeactive();
+                        day.SetDayDeactive();
                     }
                     loginBonusDays[currentDay - 1].SetDayActive();                
                     }

@@ -116,50 +116,50 @@ public class scr_ball_game : Bolt.EntityEventListener<IBallState>
 
     public void ShowResults(GameRoom room)
     {
-        bool a = false;
+        bool russian = false;
         if (!room.ended)
         {
             room.ended = true;
             foreach (PlayerObject p in room.players)
             {
                 p.player.GetComponent<scr_playerController>().moveSpeed = 0; // the server's player writes its speed to the state each frame
-                a = p.lang == "Russian";
+                russian = p.lang == "Russian";
                 string resultText;
                 int goals;
                 float exp;
                 int gold;
                 if (room.player1goals > room.player2goals)
                 {
-                    resultText = p.isLeft ? (a ? ru_label_win : en_label_win) : (a ? ru_label_lose : en_label_lose);
+                    resultText = p.isLeft ? (russian ? ru_label_win : en_label_win) : (russian ? ru_label_lose : en_label_lose);
                     goals = p.isLeft ? room.player1goals : room.player2goals;
                     exp = p.isLeft ? ServerCallbacks.win_exp : ServerCallbacks.lose_exp;
                     gold = p.isLeft ? ServerCallbacks.win_gold : ServerCallbacks.lose_gold;
 
-                    resultText += ("\r\n" + (a ? ru_goals : en_goals) + (p.isLeft ? room.player1goals.ToString() :  room.player2goals.ToString()));
-                    resultText += ("\r\n" + (a ? ru_exp : en_exp) + exp.ToString());
-                    resultText += ("\r\n" + (a ? ru_gold : en_gold) + gold.ToString());
+                    resultText += ("\r\n" + (russian ? ru_goals : en_goals) + (p.isLeft ? room.player1goals.ToString() :  room.player2goals.ToString()));
+                    resultText += ("\r\n" + (russian ? ru_exp : en_exp) + exp.ToString());
+                    resultText += ("\r\n" + (russian ? ru_gold : en_gold) + gold.ToString());
                 }
                 else if (room.player1goals < room.player2goals)
                 {
-                    resultText = !p.isLeft ? (a ? ru_label_win : en_label_win) : (a ? ru_label_lose : en_label_lose);
+                    resultText = !p.isLeft ? (russian ? ru_label_win : en_label_win) : (russian ? ru_label_lose : en_label_lose);
                     goals = !p.isLeft ? room.player2goals : room.player1goals;
                     exp = !p.isLeft ? ServerCallbacks.win_exp : ServerCallbacks.lose_exp;
                     gold = !p.isLeft ? ServerCallbacks.win_gold : ServerCallbacks.lose_gold;
 
-                    resultText += ("\r\n" + (a ? ru_goals : en_goals) + goals.ToString());
-                    resultText += ("\r\n" + (a ? ru_exp : en_exp) + exp.ToString());
-                    resultText += ("\r\n" + (a ? ru_gold : en_gold) + gold.ToString());
+                    resultText += ("\r\n" + (russian ? ru_goals : en_goals) + goals.ToString());
+                    resultText += ("\r\n" + (russian ? ru_exp : en_exp) + exp.ToString());
+                    resultText += ("\r\n" + (russian ? ru_gold : en_gold) + gold.ToString());
                 }
                 else
                 {
                     goals = p.isLeft ? room.player1goals : room.player2goals;
                     exp = ServerCallbacks.lose_exp;
                     gold = ServerCallbacks.lose_gold;
-                    resultText = a ? ru_label_draw : en_label_draw;
+                    resultText = russian ? ru_label_draw : en_label_draw;
 
-                    resultText += ("\r\n" + (a ? ru_goals : en_goals) + goals.ToString());
-                    resultText += ("\r\n" + (a ? ru_exp : en_exp) + exp.ToString());
-                    resultText += ("\r\n" + (a ? ru_gold : en_gold) + gold.ToString());
+                    resultText += ("\r\n" + (russian ? ru_goals : en_goals) + goals.ToString());
+                    resultText += ("\r\n" + (russian ? ru_exp : en_exp) + exp.ToString());
+                    resultText += ("\r\n" + (russian ? ru_gold : en_gold) + gold.ToString());
                 }
                 EndGameEvent endEvent = EndGameEvent.Create(p.connection);
                 endEvent.goals = goals;

@@ -158,7 +158,7 @@ public class ShopController : MonoBehaviour
     [ContextMenu("AddToJSON")]
     public void ToJson()
     {
-        StartCoroutine(Start1());
+        StartCoroutine(ToJsonCor());
     }
 
     [ContextMenu("SetParameters")]
@@ -268,8 +268,8 @@ public class ShopController : MonoBehaviour
     public void BuySlot()
     {
         state = ShopController.State.BuySlot;
-        string json = "/buyslot?token=" + PlayerPrefs.GetString("token");
-        Send(json);
+        string url = "/buyslot?token=" + PlayerPrefs.GetString("token");
+        Send(url);
     }
 
     public void UpdateSlots()
@@ -756,9 +756,9 @@ public class ShopController : MonoBehaviour
 
     public void Send(string url, Action action = null)
     {
-        string json = _url + url;
-        Debug.Log(json);
-        StartCoroutine(SendCor(json, action));
+        string urlForSend = _url + url;
+        Debug.Log(urlForSend);
+        StartCoroutine(SendCor(urlForSend, action));
     }
 
     private void ParceJson(string json)
@@ -897,16 +897,16 @@ public class ShopController : MonoBehaviour
         {
             if(GC.bonuses.Count < specificCount)
             {
-                int a = GC.bonuses.Find(bn => bn == FindWearById(currentBuyButton.choosedItems[0]).id);
-                if(a == 0)
+                int wornId = GC.bonuses.Find(bn => bn == FindWearById(currentBuyButton.choosedItems[0]).id);
+                if(wornId == 0)
                 {
                     GC.bonuses.Add(FindWearById(currentBuyButton.choosedItems[0]).id);
                     FindWearById(currentBuyButton.choosedItems[0]).isWearing = true;
                 }
             } else
             {
-                int a = GC.bonuses.Find(bn => bn == FindWearById(currentBuyButton.choosedItems[0]).id);
-                if (a == 0)
+                int wornId = GC.bonuses.Find(bn => bn == FindWearById(currentBuyButton.choosedItems[0]).id);
+                if (wornId == 0)
                 {
                     FindWearById(GC.bonuses[0]).isWearing = false;
                     GC.bonuses.RemoveAt(0);
@@ -931,7 +931,7 @@ public class ShopController : MonoBehaviour
         NextWears(1);
     }
 
-    IEnumerator Start1()
+    IEnumerator ToJsonCor()
     {
         wrs.wears = wears;
         var json = JsonUtility.ToJson(wrs);

@@ -19,15 +19,15 @@ public class TokenCallBacks : GlobalEventListener
 
     public override void ConnectRequest(UdpEndPoint endpoint, IProtocolToken token)
     {
-        var _LocalPlayerToken = token as PlayerProtocolToken;
-        if (_LocalPlayerToken == null)
+        var playerToken = token as PlayerProtocolToken;
+        if (playerToken == null)
         {
             BoltNetwork.Refuse(endpoint);
             return;
         }
-        Debug.Log(_LocalPlayerToken.gameToken);
-        var _toStart = new LocalPlayerToken(_LocalPlayerToken);
-        BoltNetwork.Accept(endpoint, _toStart as IProtocolToken);
+        Debug.Log(playerToken.gameToken);
+        var localToken = new LocalPlayerToken(playerToken);
+        BoltNetwork.Accept(endpoint, localToken as IProtocolToken);
     }
 
     public class LocalPlayerToken
