@@ -52,7 +52,7 @@ public class RandomMoving : MonoBehaviour
 			float newY = Mathf.Sin (newAngle) * radius/1.5f;
 			posX = pointOfInterest.localPosition.x + newX;
 			posY = pointOfInterest.localPosition.y + newY;
-			newAngle += Random.Range (120, 220)*0.017453292222222f;
+			newAngle += Random.Range (120, 220)*Mathf.Deg2Rad;
 			
 		}
 		else
