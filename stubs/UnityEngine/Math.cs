@@ -46,7 +46,7 @@ namespace UnityEngine
         public bool Equals(Vector2 o) { return x.Equals(o.x) && y.Equals(o.y); }
         public override bool Equals(object o) { return o is Vector2 v && Equals(v); }
         public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
-        public override string ToString() { return "(" + F.S(x) + ", " + F.S(y) + ")"; }
+        public override string ToString() { return "(" + VectorText.Component(x) + ", " + VectorText.Component(y) + ")"; }
         public string ToString(string format) { return "(" + x.ToString(format, CultureInfo.InvariantCulture) + ", " + y.ToString(format, CultureInfo.InvariantCulture) + ")"; }
     }
 
@@ -92,7 +92,7 @@ namespace UnityEngine
         public bool Equals(Vector3 o) { return x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z); }
         public override bool Equals(object o) { return o is Vector3 v && Equals(v); }
         public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2); }
-        public override string ToString() { return "(" + F.S(x) + ", " + F.S(y) + ", " + F.S(z) + ")"; }
+        public override string ToString() { return "(" + VectorText.Component(x) + ", " + VectorText.Component(y) + ", " + VectorText.Component(z) + ")"; }
         public string ToString(string format) { return "(" + x.ToString(format, CultureInfo.InvariantCulture) + ", " + y.ToString(format, CultureInfo.InvariantCulture) + ", " + z.ToString(format, CultureInfo.InvariantCulture) + ")"; }
     }
 
@@ -104,10 +104,10 @@ namespace UnityEngine
         public static Vector4 zero => new Vector4(0, 0, 0, 0);
         public static implicit operator Vector4(Vector3 v) { return new Vector4(v.x, v.y, v.z, 0); }
         public static implicit operator Vector3(Vector4 v) { return new Vector3(v.x, v.y, v.z); }
-        public override string ToString() { return "(" + F.S(x) + ", " + F.S(y) + ", " + F.S(z) + ", " + F.S(w) + ")"; }
+        public override string ToString() { return "(" + VectorText.Component(x) + ", " + VectorText.Component(y) + ", " + VectorText.Component(z) + ", " + VectorText.Component(w) + ")"; }
     }
 
-    static class F { public static string S(float v) { return v.ToString("F1", CultureInfo.InvariantCulture); } }
+    static class VectorText { public static string Component(float v) { return v.ToString("F1", CultureInfo.InvariantCulture); } }
 
     [Serializable]
     public struct Quaternion : IEquatable<Quaternion>
@@ -177,7 +177,7 @@ namespace UnityEngine
         public bool Equals(Quaternion o) { return x.Equals(o.x) && y.Equals(o.y) && z.Equals(o.z) && w.Equals(o.w); }
         public override bool Equals(object o) { return o is Quaternion q && Equals(q); }
         public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
-        public override string ToString() { return "(" + F.S(x) + ", " + F.S(y) + ", " + F.S(z) + ", " + F.S(w) + ")"; }
+        public override string ToString() { return "(" + VectorText.Component(x) + ", " + VectorText.Component(y) + ", " + VectorText.Component(z) + ", " + VectorText.Component(w) + ")"; }
     }
 
     [Serializable]
@@ -220,8 +220,8 @@ namespace UnityEngine
         public byte r, g, b, a;
         public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static implicit operator Color(Color32 c) { return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f); }
-        public static implicit operator Color32(Color c) { return new Color32(B(c.r), B(c.g), B(c.b), B(c.a)); }
-        static byte B(float f) { return (byte)Math.Round(Mathf.Clamp01(f) * 255f); }
+        public static implicit operator Color32(Color c) { return new Color32(ChannelByte(c.r), ChannelByte(c.g), ChannelByte(c.b), ChannelByte(c.a)); }
+        static byte ChannelByte(float f) { return (byte)Math.Round(Mathf.Clamp01(f) * 255f); }
         public static Color32 Lerp(Color32 x, Color32 y, float t) { return Color.Lerp(x, y, t); }
         public override string ToString() { return string.Format("RGBA({0}, {1}, {2}, {3})", r, g, b, a); }
     }
