@@ -1,4 +1,4 @@
-// The project's own class that the first commit lacked: applies a bonus hit on the server; SetDamagePlayer injures
+// The project's own class: applies a bonus hit on the server; SetDamagePlayer injures
 // the player of a connection (it cannot move for a while).
 public static class BonusController
 {

@@ -1,4 +1,4 @@
-// The project's own class that the first commit lacked: the on-screen controls' state (jump, kick, kick-up,
+// The project's own class: the on-screen controls' state (jump, kick, kick-up,
 // block-jump, move -1/0/1). The Game scene's buttons set it; the player controllers read it.
 public static class ButtonsInput
 {

@@ -1,4 +1,4 @@
-// The project's own class that the first commit lacked: one message line of the chat (text, author, rank,
+// The project's own class: one message line of the chat (text, author, rank,
 // add-friend and info buttons), plus the phrases and names the offline chat filler picks from.
 using System.Collections.Generic;
 using UnityEngine;

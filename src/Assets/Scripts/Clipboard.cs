@@ -1,4 +1,4 @@
-// The project's own class that the first commit lacked: the clipboard the invite code is copied to. There is no
+// The project's own class: the clipboard the invite code is copied to. There is no
 // system clipboard here, so it only holds the last text set.
 public static class Clipboard
 {

@@ -1,4 +1,4 @@
-// The project's own class that the first commit lacked: the Game scene's control panel; holds the bonus buttons
+// The project's own class: the Game scene's control panel; holds the bonus buttons
 // the player's weared bonuses fill, and the "edit layout" switch (buttonSettings) under which ControlSettings drags buttons.
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The project's own class that the first commit lacked: the kick-animation syncer entity. The client that controls a
+// The project's own class: the kick-animation syncer entity. The client that controls a
 // player owns one and writes its foot rotation into it; once StartSyncer ran on the server, the server copies that
 // rotation into its player's state (footRotate), which carries it to every client.
 using UnityEngine;

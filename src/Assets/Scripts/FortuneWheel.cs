@@ -1,4 +1,4 @@
-// The project's own class that the first commit lacked: the fortune wheel's widgets that UIController spins and
+// The project's own class: the fortune wheel's widgets that UIController spins and
 // fills (spin buttons, sectors, prize window).
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The project's own class that the first commit lacked: a bonus slot in the shop's slot window; shows its lock
+// The project's own class: a bonus slot in the shop's slot window; shows its lock
 // while the slot is not bought.
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-// The project's own class that the first commit lacked: a shop item's button; holds the ids of the item (or the
+// The project's own class: a shop item's button; holds the ids of the item (or the
 // costume's parts) it shows. Its Button's onClick calls ShopController.SetItemToButton with it.
 using System.Collections.Generic;
 using UnityEngine;
