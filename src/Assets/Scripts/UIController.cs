@@ -635,8 +635,7 @@ public class UIController : MonoBehaviour
 
             FillNewsList();
 
-            if (waitCollect != null) StopCoroutine(waitCollect);
-            waitCollect = StartCoroutine(BonusTime());
+            StartTimer();
             StartCoroutine(Updating());
         }
         catch (Exception e)
