@@ -51,12 +51,7 @@ public class ArenaAnotherBonuses : MonoBehaviour
         int dif = b.Count - _deactiveBonuses.Count;
         if (dif > 0)
         {
-            for (int i = 0; i < dif; i++)
-            {
-                GameObject go = Instantiate(bonusPrefab, content);
-                go.transform.localScale = Vector3.one;
-                _deactiveBonuses.Add(go.GetComponent<ArenaBonus>());
-            }
+            AddRows(dif);
         }
 
         ArenaBonus tempLB;
@@ -90,13 +85,7 @@ public class ArenaAnotherBonuses : MonoBehaviour
         _activeBonuses.Clear();
 
         List<ShopController.Wear> b = _bonuses.FindAll(o => (o.isLegendary == _isLegendary));
-        int dif = b.Count - _deactiveBonuses.Count;
-        for (int i = 0; i < dif; i++)
-        {
-            GameObject go = Instantiate(bonusPrefab, content);
-            go.transform.localScale = Vector3.one;
-            _deactiveBonuses.Add(go.GetComponent<ArenaBonus>());
-        }
+        AddRows(b.Count - _deactiveBonuses.Count);
         ArenaBonus tempLB;
         for (int i = 0; i < b.Count; i++)
         {
@@ -114,6 +103,16 @@ public class ArenaAnotherBonuses : MonoBehaviour
         }
 
         Refresh();
+    }
+
+    void AddRows(int count)
+    {
+        for (int i = 0; i < count; i++)
+        {
+            GameObject go = Instantiate(bonusPrefab, content);
+            go.transform.localScale = Vector3.one;
+            _deactiveBonuses.Add(go.GetComponent<ArenaBonus>());
+        }
     }
 
     public void ChangeType()
