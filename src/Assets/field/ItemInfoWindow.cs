@@ -87,7 +87,7 @@ public class ItemInfoWindow : MonoBehaviour
 
 		if (!selected_wear.bought)
 		{
-			if (conditions.TrueForAll(o => o.isComplete || !o.gameObject.activeInHierarchy) || conditions.TrueForAll(o => !o.gameObject.activeInHierarchy))
+			if (conditions.TrueForAll(o => o.isComplete || !o.gameObject.activeInHierarchy))
 			{
 				buyButton.onClick.RemoveAllListeners();
 				buyButton.GetComponentInChildren<Text>().text = LocManager.GetLoc(60);
